@@ -1,0 +1,8 @@
+namespace TelbeTro.SiteNOTE.Articles
+{
+    internal enum ModeViewEnum
+    {
+        PostsList = 0,
+        PostDetail = 1
+    }
+}

@@ -1,0 +1,21 @@
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+using TelbeTro.SiteNOTE.Articles;
+
+namespace TelbeTro.SiteNOTE.Articles.Templates
+{
+    internal class FollowUpLayout : ITemplate
+    {
+        public void InstantiateIn(System.Web.UI.Control container)
+        {
+            HtmlGenericControl ol = new HtmlGenericControl("ol");
+            HtmlGenericControl li = new HtmlGenericControl("li");
+            li.ID = "itemPlaceholder";
+            ol.Controls.Add(li);
+
+            container.Controls.Add(ol);
+        }
+    }
+}

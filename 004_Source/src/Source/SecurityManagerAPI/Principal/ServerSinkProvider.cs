@@ -1,0 +1,29 @@
+using System.Collections;
+using System.Runtime.Remoting.Channels;
+
+namespace TelbeTro.Suite.Core.Security.API.Principal
+{
+	public class ServerSinkProvider : IServerChannelSinkProvider
+	{
+		private IServerChannelSinkProvider next = null;
+
+		public ServerSinkProvider(IDictionary properties, ICollection providerData)
+		{}
+
+		public IServerChannelSink CreateSink(IChannelReceiver channel)
+		{
+			IServerChannelSink nextSink = next.CreateSink(channel);
+			return new ServerSink(nextSink);
+		}
+
+		public void GetChannelData(IChannelDataStore channelData)
+		{
+		}
+
+		public IServerChannelSinkProvider Next
+		{
+			get {return next;}
+			set {next = value;}
+		}
+	}	
+}

@@ -1,0 +1,9 @@
+namespace TelbeTro.Suite.Core.Utils.Caching
+{
+	public class CacheExpiration
+	{
+		public CacheExpiration()
+		{
+		}
+	}
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using System.Windows.Browser;
+
+
+
+namespace ZalveNor
+{
+    public partial class App : Application
+    {
+
+        public App()
+        {
+            this.Startup += this.Application_Startup;
+            this.Exit += this.Application_Exit;
+            this.UnhandledException += this.Application_UnhandledException;
+
+            this.InitializeComponent();
+        }
+
+        private void Application_Startup(object sender, StartupEventArgs args)
+        {
+            string tempSource = "";
+            try
+            {
+                tempSource = (string)args.InitParams["VideoSource"];
+            }
+            catch
+            {
+            }
+
+            string tempAutoPlay = "";
+            try
+            {
+                tempAutoPlay = ( string ) args.InitParams [ "AutoPlay" ];
+            }
+            catch
+            {
+                
+            }
+
+            string tempScrubber = "";
+            try
+            {
+                tempScrubber = ( string ) args.InitParams [ "EnableScrubbing" ];
+            }
+            catch
+            { }
+
+            string tempVolume = "";
+            try
+            {
+                tempVolume = ( string ) args.InitParams [ "InitialVolume" ];
+            }
+            catch
+            { }
+
+            string tempPreview = "";
+            try
+            {
+                tempPreview = (string)args.InitParams["PreviewImage"];
+            }
+            catch
+            { }
+
+            string tempLogo = "";
+            try
+            {
+                tempLogo = (string)args.InitParams["LogoImage"];
+            }
+            catch
+            { }
+
+            string tempMarkersTimeView = "";
+            try
+            {
+                tempMarkersTimeView = (string)args.InitParams["MarkersTimeView"];
+            }
+            catch
+            { }
+            
+            this.RootVisual = new Page(tempSource, tempAutoPlay, tempScrubber, tempVolume, tempPreview, tempLogo, tempMarkersTimeView);
+        }
+
+        private void Application_Exit(object sender, EventArgs e)
+        {
+        }
+
+        private void Application_UnhandledException(object sender, ApplicationUnhandledExceptionEventArgs e)
+        {
+            // If the app is running outside of the debugger then report the exception using
+            // the browser"s exception mechanism. On IE this will display it a yellow alert 
+            // icon in the status bar and Firefox will display a script error.
+            if (!System.Diagnostics.Debugger.IsAttached)
+            {
+
+                // NOTE: This will allow the application to continue running after an exception has been thrown
+                // but not handled. 
+                e.Handled = true;
+                try
+                {
+                    string errorMsg = e.ExceptionObject.Message + e.ExceptionObject.StackTrace;
+                    errorMsg = errorMsg.Replace('"', '\'').Replace("\r\n", "\\n");
+
+                    System.Windows.Browser.HtmlPage.Window.Eval("throw new Error(\"Unhandled Error in Silverlight 2 Application " + errorMsg + "\");");
+                }
+                catch (System.Exception)
+                {
+                }
+            }
+        }
+    }
+}
