@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Xml;
+using TelbeTro.SiteNote.Components.Videos;
 using TelbeTro.SiteNote.Hierarchy;
 
 namespace TelbeTro.SiteNote.Components
@@ -9,7 +10,7 @@ namespace TelbeTro.SiteNote.Components
 	/// <summary>
 	/// Settings of the SiteNote CMS, read from the siteNote section of the site's web.config:
 	/// &lt;siteNote virtualPath="SiteNote" rootPage="Pages" design="Default" secureFileAccess="false"
-	///           timeZone="Europe/Brussels" hierarchyFile="App_Data/hierarchy.xml"&gt;
+	///           timeZone="Europe/Brussels" hierarchyFile="App_Data/hierarchy.xml" videosFile="App_Data/videos.xml"&gt;
 	///   &lt;htmlEditor stylesheet="a.css,b.css" /&gt;
 	/// &lt;/siteNote&gt;
 	/// </summary>
@@ -24,6 +25,7 @@ namespace TelbeTro.SiteNote.Components
 		private TimeZoneInfo timeZone;
 		private HtmlEditorSettings htmlEditor;
 		private HierarchyProvider hierarchyProvider;
+		private VideoProvider videoProvider;
 
 		public Settings(XmlNode section)
 		{
@@ -34,6 +36,7 @@ namespace TelbeTro.SiteNote.Components
 			timeZone = TimeZoneInfo.FindSystemTimeZoneById(Attribute(section, "timeZone"));
 			htmlEditor = new HtmlEditorSettings(Attribute(section.SelectSingleNode("htmlEditor"), "stylesheet"));
 			hierarchyProvider = new HierarchyProvider(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Attribute(section, "hierarchyFile")));
+			videoProvider = new VideoProvider(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Attribute(section, "videosFile")));
 		}
 
 		private static string Attribute(XmlNode node, string name)
@@ -69,6 +72,10 @@ namespace TelbeTro.SiteNote.Components
 		public HierarchyProvider HierarchyProvider
 		{
 			get { return hierarchyProvider; }
+		}
+		public VideoProvider VideoProvider
+		{
+			get { return videoProvider; }
 		}
 	}
 
