@@ -203,7 +203,7 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
 
         public void DeletePost(string ID, bool notify)
         {
-            string commentFile = articleContext.ArticleInfo.AbsoluteDirectoryPath + "\\comment_" + articleContext.ArticleInfo.Id + "_" + ID + ".xml";
+            string commentFile = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "comment_" + articleContext.ArticleInfo.Id + "_" + ID + ".xml";
             if (File.Exists(commentFile))
                 File.Delete(commentFile);
 

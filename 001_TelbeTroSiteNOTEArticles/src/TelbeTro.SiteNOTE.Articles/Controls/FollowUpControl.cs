@@ -11,8 +11,6 @@ using TelbeTro.SiteNOTE.Articles.Classes;
 
 using TelbeTro.SiteNote;
 using TelbeTro.SiteNote.Components;
-using TelbeTro.SiteNote.XML;
-using TelbeTro.SiteNote.Admin;
 
 using CuteEditor;
 using Utils = TelbeTro.SiteNote.Components.Utils;

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.WebControls.Expressions;
 using TelbeTro.SiteNOTE.Articles.Classes;
 using TelbeTro.SiteNOTE.Articles.Controls;
-using TelbeTro.SiteNOTE.Articles.Data;
 using TelbeTro.SiteNOTE.Articles.Provider;
 
 using TelbeTro.SiteNote.Components;

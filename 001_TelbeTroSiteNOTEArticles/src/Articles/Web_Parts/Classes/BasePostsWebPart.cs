@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Dynamic.Core;
 using System.Web;
 using System.Web.UI.WebControls.WebParts;
 using System.ComponentModel;
@@ -10,12 +11,9 @@ using TelbeTro.SiteNOTE.Articles.Controls;
 using TelbeTro.SiteNOTE.Articles.Classes;
 using System.Collections.Specialized;
 using System.Web.UI;
-using TelbeTro.SiteNOTE.Articles.Models;
 using TelbeTro.SiteNOTE.Articles.Templates;
 using TelbeTro.SiteNOTE.Articles.Security;
-using TelbeTro.SiteNOTE.Articles.Collections;
 using System.Configuration;
-using TelbeTro.SiteNOTE.Articles.Subscriptions;
 using TelbeTro.SiteNOTE.Articles.Provider;
 
 namespace TelbeTro.SiteNOTE.Articles
@@ -154,6 +152,7 @@ namespace TelbeTro.SiteNOTE.Articles
                 if (!String.IsNullOrEmpty(sorting))
                 {
                     string[] tabStr = sorting.Split('$');
+                    articleContext.SortExpression = tabStr[0];
                     if (tabStr.Length > 1)
                         articleContext.SortDirection = tabStr[1] == "asc" ? SortDirection.Ascending : SortDirection.Descending;
                 }

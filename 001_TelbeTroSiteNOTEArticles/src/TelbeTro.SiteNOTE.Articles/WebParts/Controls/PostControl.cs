@@ -22,6 +22,7 @@ using System.Web.Security;
 using TelbeTro.SiteNote.Hierarchy;
 
 using System.Diagnostics;
+using Utils = TelbeTro.SiteNote.Components.Utils;
 
 namespace TelbeTro.SiteNOTE.Articles.Controls
 {
@@ -665,7 +666,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
             {
 
 
-                string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + "\\tmpFiles_\\";
+                string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "tmpFiles_" + Path.DirectorySeparatorChar;
 
 
                 string fileName = FileUploadBox.PostedFile.FileName;
@@ -830,8 +831,8 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
 
         private void MoveFilesfromTMPFolder(string sContent, string postID)
         {
-            string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + "\\tmpFiles_\\";
-            string strCleanTargetDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + "\\" + postID + "_";
+            string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "tmpFiles_" + Path.DirectorySeparatorChar;
+            string strCleanTargetDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + postID + "_";
 
             string[] files;
             const string begin = "[File]";

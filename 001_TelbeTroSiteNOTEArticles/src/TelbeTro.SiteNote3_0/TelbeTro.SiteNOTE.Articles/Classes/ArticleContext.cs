@@ -5,14 +5,11 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web;
 using System.Web.Caching;
 using TelbeTro.SiteNOTE.Articles.Provider;
-using TelbeTro.SiteNOTE.Articles.DataSources;
-using TelbeTro.SiteNOTE.Articles.Data;
 using TelbeTro.SiteNOTE.Articles.Controls;
 using System.Web.UI.WebControls.Expressions;
 
 using TelbeTro.SiteNOTE.Articles.Classes;
 using TelbeTro.SiteNOTE.Articles.Templates;
-using TelbeTro.SiteNote.Admin;
 
 using TelbeTro.SiteNote.Components;
 

@@ -102,11 +102,11 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
 
 
 
-            if (!string.IsNullOrEmpty(ArticleContext.ArticleInfo.AddCommentLinkText))
+            if (!string.IsNullOrEmpty(ArticleContext.ArticleInfo.AddCommentButtonText))
             {
             divPostHeaderAddComment.Attributes.Add("class", "AddComment");
             divPostHeaderAddComment.Attributes["onclick"] = strPostAnchor;
-            divPostHeaderAddComment.InnerHtml = ArticleContext.ArticleInfo.AddCommentLinkText;
+            divPostHeaderAddComment.InnerHtml = ArticleContext.ArticleInfo.AddCommentButtonText;
             divPostFooter.Controls.Add(divPostHeaderAddComment);
             }
             else
