@@ -1,5 +1,6 @@
 using System.IO;
 using System.Web;
+using System.Web.Hosting;
 using System.Web.SessionState;
 
 namespace SiteNote.Tests
@@ -18,9 +19,9 @@ namespace SiteNote.Tests
 			domain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(HttpRuntime).Assembly.Location));
 		}
 
-		public static HttpContext Request(string path, string query = "", HttpSessionStateContainer session = null)
+		public static HttpContext Request(string path, string query = "", HttpSessionStateContainer session = null, TextWriter output = null)
 		{
-			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost" + path, query), new HttpResponse(new StringWriter()));
+			HttpContext context = new HttpContext(new SimpleWorkerRequest(path.TrimStart('/'), query, output ?? new StringWriter()));
 			HttpContext.Current = context;
 			context.Application["ApplicationPath"] = "/";
 			SessionStateUtility.AddHttpSessionStateToContext(context, session ?? new HttpSessionStateContainer("session", new SessionStateItemCollection(),

@@ -28,7 +28,7 @@ namespace TelbeTro.SiteNote.WWW
 			Response.ContentType = MimeMapping.GetMimeMapping(name);
 			if (Request.QueryString["attachment"] == "true")
 				Response.AddHeader("Content-Disposition", "attachment; filename=\"" + name + "\"");
-			Response.WriteFile(file);
+			Response.BinaryWrite(File.ReadAllBytes(file));
 		}
 	}
 }
