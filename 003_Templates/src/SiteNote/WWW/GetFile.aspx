@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="TelbeTro.SiteNote.WWW.GetFile" %>
