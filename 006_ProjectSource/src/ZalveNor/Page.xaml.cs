@@ -11,10 +11,7 @@ using System.Windows.Controls.Primitives;
 
 namespace ZalveNor
 {
-    public delegate void buttonClicked(object source);
     public delegate void buttonFullScreenClicked(object sender, MouseButtonEventArgs e);
-    public delegate void mmPositionStart(object source, double x);
-    public delegate void mmPositionEnd(object source, double x);
 
 
     public partial class Page : UserControl
