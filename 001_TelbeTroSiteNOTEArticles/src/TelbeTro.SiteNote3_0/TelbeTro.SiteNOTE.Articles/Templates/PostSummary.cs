@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -106,19 +105,13 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
         }
 
         /// <summary>
-        /// Deletes a post with its comments and attachments.
+        /// Deletes a post with its comments and attachments, as the author view does.
         /// </summary>
         protected void DeletePost(string ID, bool notify)
         {
-            ArticleInfo info = ArticleContext.ArticleInfo;
-            string commentFile = Path.Combine(info.AbsoluteDirectoryPath, "comment_" + info.Id + "_" + ID + ".xml");
-            if (File.Exists(commentFile))
-                File.Delete(commentFile);
-
-            foreach (string file in Directory.GetFiles(info.AbsoluteDirectoryPath, ID + "_*.*"))
-                File.Delete(file);
-
-            PostsProvider.Delete(info, PostsProvider.GetPost(info, new Guid(ID)), notify);
+            PostsListAuthor author = new PostsListAuthor(ListItemType.Item);
+            author.articleContext = ArticleContext;
+            author.DeletePost(ID, notify);
         }
 
         protected void Refresh()
