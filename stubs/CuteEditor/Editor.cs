@@ -1,6 +1,5 @@
 // Stand-in for CuteEditor, a commercial HTML editor that is not served here:
 // a text area whose Text comes back on post-back, without its script elements when EnableStripScriptTags is set.
-using System.Collections;
 using System.Collections.Specialized;
 using System.Text.RegularExpressions;
 using System.Web.UI;
@@ -18,7 +17,6 @@ namespace CuteEditor
 	public class Editor : WebControl, IPostBackDataHandler
 	{
 		private readonly NameValueCollection setting = new NameValueCollection();
-		private readonly Hashtable securityMaxSizes = new Hashtable();
 
 		public Editor() : base(HtmlTextWriterTag.Textarea)
 		{
@@ -42,11 +40,12 @@ namespace CuteEditor
 			get { return setting; }
 		}
 
-		public void SetSecurityMaxDocumentSize(int size) { securityMaxSizes["Document"] = size; }
-		public void SetSecurityMaxFlashSize(int size) { securityMaxSizes["Flash"] = size; }
-		public void SetSecurityMaxImageSize(int size) { securityMaxSizes["Image"] = size; }
-		public void SetSecurityMaxMediaSize(int size) { securityMaxSizes["Media"] = size; }
-		public void SetSecurityMaxTemplateSize(int size) { securityMaxSizes["Template"] = size; }
+		// The size limits bound uploads through CuteEditor's own file manager, which the stand-in does not have.
+		public void SetSecurityMaxDocumentSize(int size) { }
+		public void SetSecurityMaxFlashSize(int size) { }
+		public void SetSecurityMaxImageSize(int size) { }
+		public void SetSecurityMaxMediaSize(int size) { }
+		public void SetSecurityMaxTemplateSize(int size) { }
 
 		protected override void AddAttributesToRender(HtmlTextWriter writer)
 		{

@@ -13,7 +13,7 @@ namespace TelbeTro.SiteNOTE.Articles.Provider
         public static IEnumerable<Comment> GetComments(ArticleInfo info, Guid postId)
         {
             lock (PostsProvider.Lock)
-                return new CommentsStore(info, postId).Value.ToList();
+                return new CommentsStore(info, postId).Value;
         }
 
         public static Comment GetComment(ArticleInfo info, Guid postId, Guid id)
@@ -39,12 +39,13 @@ namespace TelbeTro.SiteNOTE.Articles.Provider
                 CommentsStore store = new CommentsStore(info, postId);
                 change(store.Value);
                 store.Save();
-                Post post = PostsProvider.GetPost(info, postId);
+                PostsStore posts = new PostsStore(info);
+                Post post = posts.Value.Find(p => p.ID == postId);
                 if (post == null)
                     return;
                 post.NbComments = store.Value.Count;
                 post.LastComment = store.Value.Count == 0 ? DateTime.MinValue : store.Value.Max(c => c.CreationDate);
-                PostsProvider.Replace(info, post);
+                posts.Save();
             }
         }
     }

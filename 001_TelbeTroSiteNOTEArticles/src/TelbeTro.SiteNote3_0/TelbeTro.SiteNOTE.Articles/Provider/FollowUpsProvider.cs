@@ -13,7 +13,7 @@ namespace TelbeTro.SiteNOTE.Articles.Provider
         public static IEnumerable<FollowUp> GetFollowUps(ArticleInfo info, Guid postId)
         {
             lock (PostsProvider.Lock)
-                return new FollowUpsStore(info, postId).Value.ToList();
+                return new FollowUpsStore(info, postId).Value;
         }
 
         public static FollowUp GetFollowUp(ArticleInfo info, Guid postId, Guid id)

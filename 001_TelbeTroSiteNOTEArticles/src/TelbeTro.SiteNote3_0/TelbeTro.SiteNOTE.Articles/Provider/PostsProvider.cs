@@ -14,7 +14,7 @@ namespace TelbeTro.SiteNOTE.Articles.Provider
         public static IQueryable<Post> GetPosts(ArticleInfo info)
         {
             lock (Lock)
-                return new PostsStore(info).Value.ToList().AsQueryable();
+                return new PostsStore(info).Value.AsQueryable();
         }
 
         public static IQueryable<Post> GetPostsByAuthor(ArticleInfo info, string userName)
@@ -41,12 +41,6 @@ namespace TelbeTro.SiteNOTE.Articles.Provider
         public static void Update(ArticleInfo info, Post post, bool notify)
         {
             post.LastUpdate = DateTime.Now.ToUniversalTime();
-            Replace(info, post);
-        }
-
-        /// <summary>Stores a post in place of the stored one with its id.</summary>
-        internal static void Replace(ArticleInfo info, Post post)
-        {
             lock (Lock)
             {
                 PostsStore store = new PostsStore(info);

@@ -41,12 +41,12 @@ namespace TelbeTro.SiteNote.Components
 
 		private static void LoadModule(Type type)
 		{
-			Dictionary<string, object> loaded = new Dictionary<string, object>();
+			Dictionary<string, object> loadedInterface = new Dictionary<string, object>();
 			Dictionary<string, Type> prototype = new Dictionary<string, Type>();
 			prototype.Add("Init", typeof(Action<TimeZoneInfo>));
-			type.GetMethod("LoadInterface").Invoke(Activator.CreateInstance(type), new object[] { loaded, prototype });
+			type.GetMethod("LoadInterface").Invoke(Activator.CreateInstance(type), new object[] { loadedInterface, prototype });
 			object init;
-			if (loaded.TryGetValue("Init", out init))
+			if (loadedInterface.TryGetValue("Init", out init))
 				((Action<TimeZoneInfo>)init)(Settings._settings.TimeZone);
 		}
 

@@ -14,6 +14,7 @@ namespace TelbeTro.SiteNote.Controls
 	public class CommentsList : CompositeControl
 	{
 		private ListView list;
+		private Guid subjectId;
 		private CommentsInfo commentsData = new CommentsInfo();
 
 		public CommentsInfo CommentsData
@@ -44,18 +45,19 @@ namespace TelbeTro.SiteNote.Controls
 			list.LayoutTemplate = new Layout();
 			list.ItemTemplate = summary;
 			Controls.Add(list);
-			Bind(video);
+			subjectId = video.Id;
+			Bind();
 		}
 
-		private void Bind(Video video)
+		private void Bind()
 		{
-			list.DataSource = CommentsProvider.GetComments(video.Id);
+			list.DataSource = CommentsProvider.GetComments(subjectId);
 			list.DataBind();
 		}
 
 		private void summary_ListUpdated(object sender, EventArgs e)
 		{
-			Bind(CurrentVideo);
+			Bind();
 		}
 
 		private class Layout : ITemplate

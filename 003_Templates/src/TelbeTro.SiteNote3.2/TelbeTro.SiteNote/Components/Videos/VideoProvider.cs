@@ -63,14 +63,12 @@ namespace TelbeTro.SiteNote.Components.Videos
 			lock (this)
 			{
 				XmlDocument doc = Data(data);
-				foreach (XmlElement node in doc.SelectNodes("videos/video"))
-				{
-					Video video = Read(node);
-					if (video.Id != id)
-						continue;
-					node.SetAttribute("nbCotation", (video.NbCotation + 1).ToString(CultureInfo.InvariantCulture));
-					node.SetAttribute("cotation", (video.Cotation + rating).ToString(CultureInfo.InvariantCulture));
-				}
+				XmlElement node = (XmlElement)doc.SelectSingleNode("videos/video[@id='" + id + "']");
+				if (node == null)
+					return;
+				Video video = Read(node);
+				node.SetAttribute("nbCotation", (video.NbCotation + 1).ToString(CultureInfo.InvariantCulture));
+				node.SetAttribute("cotation", (video.Cotation + rating).ToString(CultureInfo.InvariantCulture));
 				if (data == null)
 					doc.Save(file);
 			}
