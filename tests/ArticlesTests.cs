@@ -307,7 +307,9 @@ namespace SiteNote.Tests
 			DateTime tokyo = TimeZoneInfo.ConvertTimeFromUtc(post.CreationDate, TimeZoneInfo.FindSystemTimeZoneById("Asia/Tokyo"));
 			Assert.Equal(tokyo, PostsProvider.GetPost(blog.Info(), post.ID).LocalCreationDate);
 			Open("", "alice", Alice);
-			Assert.Contains(tokyo.ToString(blog.DateFormat), Render("PostsList"));
+			string list = Render("PostsList");
+			Assert.Contains(tokyo.ToString(blog.DateFormat), list);
+			Assert.DoesNotContain("Last update:", list);
 		}
 	}
 }

@@ -50,8 +50,8 @@ namespace SiteNote.Tests
 		[Fact]
 		public void GetUserGivesTheUsersLanguage()
 		{
-			Assert.Equal("nl", fixture.Manager.GetUser("bob")["Language"]);
-			Assert.Equal("en", fixture.Manager.GetUser(((UserIdentity)fixture.Manager.GetAnonymousUser().Identity).Id)["Language"]);
+			Assert.Equal("nl-BE", fixture.Manager.GetUser("bob")["Language"]);
+			Assert.Equal("en-US", fixture.Manager.GetUser(((UserIdentity)fixture.Manager.GetAnonymousUser().Identity).Id)["Language"]);
 			Assert.Null(fixture.Manager.GetUser("nobody"));
 		}
 

@@ -96,7 +96,7 @@ namespace SiteNote.Tests
 		public void AnAnonymousVisitorIsAuthenticatedAgainstTheSecurityManager()
 		{
 			SiteClient browser = new SiteClient();
-			Assert.Contains("Signed in as anonymous (en)", browser.Get("SiteNoteWebApp/Default.aspx"));
+			Assert.Contains("Signed in as anonymous (en-US)", browser.Get("SiteNoteWebApp/Default.aspx"));
 			Assert.Equal(HttpStatusCode.OK, browser.Status);
 		}
 
@@ -119,7 +119,7 @@ namespace SiteNote.Tests
 			browser.LogIn("bob", "bob-secret");
 			Assert.Equal(HttpStatusCode.Found, browser.Status);
 			Assert.Equal("/SiteNoteWebApp/Default.aspx", browser.Location);
-			Assert.Contains("Signed in as bob (nl)", browser.Get("SiteNoteWebApp/Default.aspx"));
+			Assert.Contains("Signed in as bob (nl-BE)", browser.Get("SiteNoteWebApp/Default.aspx"));
 		}
 	}
 }

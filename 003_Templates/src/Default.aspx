@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/Templates/RootMasterPage.master" Inherits="_Default" %>
+<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/Templates/RootMasterPage.master" Inherits="_Default" ValidateRequest="false" %>
 <%@ Register Assembly="TelbeTro.SiteNote" Namespace="TelbeTro.SiteNote.Contents" TagPrefix="sn" %>
 <%@ Register Assembly="TelbeTro.SiteNOTE.Articles" Namespace="TelbeTro.SiteNOTE.Articles" TagPrefix="articles" %>
 <%@ Register Src="~/Controls/Videos.ascx" TagName="Videos" TagPrefix="uc" %>

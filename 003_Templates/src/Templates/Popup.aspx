@@ -10,7 +10,8 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <sn:SiteNoteContentManager ID="SiteNoteContentManager" runat="server" />
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <sn:SiteNoteContentManager ID="SiteNoteContentManager" runat="server" Personalization-Enabled="false" />
         <sn:SiteNoteBlocContent ID="Main_Content" runat="server" />
     </form>
 </body>

@@ -20,7 +20,7 @@ namespace TelbeTro.SiteNOTE.Articles.Classes
 
         public static DateTime ConvertToCultureDate(DateTime dateTime)
         {
-            if (GetCurrentTimeZone() == null) return dateTime;
+            if (GetCurrentTimeZone() == null || dateTime == DateTime.MinValue) return dateTime;
 
             DateTime local = TimeZoneInfo.ConvertTime(dateTime, GetCurrentTimeZone());
             return local;
