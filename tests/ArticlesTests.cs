@@ -38,6 +38,15 @@ namespace SiteNote.Tests
 			}
 		}
 
+		// the Articles module's own list template, which a part other than the Blog uses
+		private class PlainBlog : TestBlog
+		{
+			protected override PostSummary CreateListItemTemplate()
+			{
+				return new PostSummary();
+			}
+		}
+
 		private class FormlessPage : SiteNotePage
 		{
 			public FormlessPage()
@@ -61,12 +70,12 @@ namespace SiteNote.Tests
 
 		// One request to the page; after a post-back the page is requested again (Mono's ListView
 		// does not re-create its items when bound a second time).
-		private ArticleInfo Open(string query, string user, string permission)
+		private ArticleInfo Open(string query, string user, string permission, TestBlog part = null, Page page = null)
 		{
 			HttpContext context = Web.Request("/Blog.aspx", query);
 			context.User = UserPrincipalTests.Principal(user, new string[0], "Articles", permission);
-			blog = new TestBlog();
-			FormlessPage page = new FormlessPage();
+			blog = part ?? new TestBlog();
+			page = page ?? new FormlessPage();
 			page.Controls.Add(blog);
 			// the page's Init step, which Mono's System.Web keeps internal
 			typeof(Control).GetMethod("InitRecursive", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null });
@@ -144,6 +153,10 @@ namespace SiteNote.Tests
 			Open("sort=CreationDate$asc", "alice", Alice);
 			html = Render("PostsList");
 			Assert.True(html.IndexOf("Cherry") < html.IndexOf("Banana") && html.IndexOf("Banana") < html.IndexOf("Apple"));
+			// a sort that names no property of the posts keeps sorting by creation date
+			Open("sort=Author$desc", "alice", Alice);
+			html = Render("PostsList");
+			Assert.True(html.IndexOf("Cherry") < html.IndexOf("Apple") && html.IndexOf("Apple") < html.IndexOf("Banana"));
 		}
 
 		[Fact]
@@ -244,8 +257,8 @@ namespace SiteNote.Tests
 			Render("PostsList");
 			((IPostBackEventHandler)Find<LinkButton>(blog.FindControl("PostsList"), b => b.ID == "ListPosts" && b.CommandArgument == "bob")).RaisePostBackEvent("");
 			string html = Render("AuthorsList");
-			Assert.Contains("Bob's post", html);
-			Assert.DoesNotContain("Alice's post", html);
+			Assert.Contains("Bob&#39;s post", html);
+			Assert.DoesNotContain("Alice&#39;s post", html);
 			Assert.DoesNotContain("DeletePostButton", html);
 
 			Click(blog.FindControl("AuthorsList"), "Stick");
@@ -263,25 +276,54 @@ namespace SiteNote.Tests
 			PostsProvider.Update(blog.Info(), mine, false);
 			author.MoveUpPost(mine.ID.ToString());
 			Assert.Equal(6, PostsProvider.GetPost(blog.Info(), mine.ID).StickOrder);
+
+			// a viewer who may not stick posts sees them without the stick buttons
+			Open("", "carol", "8000000|0");
+			Render("PostsList");
+			((IPostBackEventHandler)Find<LinkButton>(blog.FindControl("PostsList"), b => b.ID == "ListPosts" && b.CommandArgument == "bob")).RaisePostBackEvent("");
+			html = Render("AuthorsList");
+			Assert.Contains("Bob&#39;s post", html);
+			Assert.DoesNotContain("StickPostButton", html);
 		}
 
 		[Fact]
 		public void AnAttachmentGoesThroughTmpFilesToItsPostAndIsServedByGetFile()
 		{
+			// markers without an upload, before any temporary folder exists
 			ArticleInfo info = Open("", "alice", Alice);
-			Directory.CreateDirectory(Path.Combine(folder, "tmpFiles_"));
-			File.WriteAllText(Path.Combine(folder, "tmpFiles_", "report.txt"), "quarterly figures");
-			Write("With attachment", "<p>See [File]report.txt[/File]</p>");
+			Write("Without upload", "<p>See [File]missing.txt[/File]</p>");
 			Click(blog, "Add");
-			Post post = PostsProvider.GetPosts(info).Single();
+			Assert.Single(PostsProvider.GetPosts(info));
+
+			// this session's uploads wait in their own folder, under a name the site never serves;
+			// a marker that climbs out of it moves nothing
+			string uploads = Path.Combine(folder, "tmpFiles_", "session");
+			Directory.CreateDirectory(uploads);
+			Directory.CreateDirectory(Path.Combine(folder, "tmpFiles_", "other"));
+			File.WriteAllText(Path.Combine(uploads, "report.txt.resx"), "quarterly figures");
+			File.WriteAllText(Path.Combine(folder, "tmpFiles_", "other", "pending.txt.resx"), "another user's upload");
+			File.WriteAllText(Path.Combine(folder, "tmpFiles_", "outside.txt.resx"), "not an upload");
+			Write("With attachment", "<p>See [File]report.txt[/File] and [File]../outside.txt[/File]</p>");
+			Click(blog, "Add");
+			Post post = PostsProvider.GetPosts(info).Single(p => p.Title == "With attachment");
 			Assert.Equal("quarterly figures", File.ReadAllText(Path.Combine(folder, post.ID + "_report.txt")));
-			Assert.Empty(Directory.GetFiles(Path.Combine(folder, "tmpFiles_")));
+			Assert.Empty(Directory.GetFiles(uploads));
+			Assert.True(File.Exists(Path.Combine(folder, "tmpFiles_", "other", "pending.txt.resx")));
+			Assert.True(File.Exists(Path.Combine(folder, "tmpFiles_", "outside.txt.resx")));
 
 			StringWriter output = new StringWriter();
 			HttpContext context = Web.Request("/SiteNote/WWW/GetFile.aspx", "uri=:" + HttpUtility.UrlEncode("/Blog/Persist/" + post.ID + "_report.txt") + "&attachment=true", null, output);
 			((IHttpHandler)new GetFile()).ProcessRequest(context);
 			context.Response.Flush();
 			Assert.Contains("quarterly figures", output.ToString());
+
+			// only a file of a Persist folder is sent
+			output = new StringWriter();
+			context = Web.Request("/SiteNote/WWW/GetFile.aspx", "uri=:/SiteNote.Tests.dll.config", null, output);
+			((IHttpHandler)new GetFile()).ProcessRequest(context);
+			context.Response.Flush();
+			Assert.Equal(404, context.Response.StatusCode);
+			Assert.DoesNotContain("encryptionKey", output.ToString());
 		}
 
 		[Fact]
@@ -310,6 +352,45 @@ namespace SiteNote.Tests
 			string list = Render("PostsList");
 			Assert.Contains(tokyo.ToString(blog.DateFormat), list);
 			Assert.DoesNotContain("Last update:", list);
+		}
+
+		[Fact]
+		public void TitlesAndNamesAreShownAsText()
+		{
+			Post post = Seed("Q&A <live>", "R&D <team>", 1);
+			ArticleInfo info = Open("", "alice", Alice);
+			CommentsProvider.Add(info, post.ID, new Comment { Content = "<p>Hi</p>", UserName = "<Ann>", UserEmail = "ann@x'y" }, false);
+			FollowUpsProvider.Add(info, post.ID, new FollowUp { Content = "<p>News</p>", UserName = "<Ann>" });
+			string list = Render("PostsList");
+			Assert.Contains("Q&amp;A &lt;live&gt;", list);
+			Assert.Contains("R&amp;D &lt;team&gt;", list);
+			Open("post=" + post.ID, "bob", Bob);
+			string read = Render("PostRead");
+			Assert.Contains("Q&amp;A &lt;live&gt;", read);
+			Assert.Contains("<a href='mailto:ann@x&#39;y'>&lt;Ann&gt;</a>", read);
+			Assert.Contains("<span class='userNameLabel'>&lt;Ann&gt;</span>", read);
+			Assert.Contains("<p>Hi</p>", read);
+			Assert.DoesNotContain("<Ann>", read);
+
+			Open("", "alice", Alice, new TestBlog { PostSummaryTemplate = "%title% by %userName%" });
+			Assert.Contains("Q&amp;A &lt;live&gt; by R&amp;D &lt;team&gt;", Render("PostsList"));
+			Open("post=" + post.ID, "bob", Bob, new TestBlog { CommentSummaryTemplate = "%userInfos%: %content%" });
+			Assert.Contains("<a href='mailto:ann@x&#39;y'>&lt;Ann&gt;</a>: <p>Hi</p>", Render("PostRead"));
+			Open("", "alice", Alice, new PlainBlog());
+			Assert.Contains("Q&amp;A &lt;live&gt;", Render("PostsList"));
+		}
+
+		[Fact]
+		public void PostsAndCommentsAreAddedOnAnOrdinaryPage()
+		{
+			ArticleInfo info = Open("", "alice", Alice, null, new Page { EnableEventValidation = false });
+			Write("Outside SiteNote", "<p>Plain page</p>");
+			Click(blog, "Add");
+			Post post = PostsProvider.GetPosts(info).Single();
+			Open("post=" + post.ID, "bob", Bob, null, new Page { EnableEventValidation = false });
+			Find<CuteEditor.Editor>(blog, e => e.ID == "CommentContent").Text = "<p>Seen</p>";
+			Click(blog, "AddCommentButton");
+			Assert.Equal(1, PostsProvider.GetPost(info, post.ID).NbComments);
 		}
 	}
 }

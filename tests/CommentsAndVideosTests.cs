@@ -108,11 +108,14 @@ namespace SiteNote.Tests
 			Assert.DoesNotContain("Backstage comment", html);
 			Assert.DoesNotContain("DeleteCommentButton", html);
 			Assert.True(html.IndexOf("Great opening!") < html.IndexOf("See you next year."));
+			Assert.Contains("<div class=\"CommentContent\">Use &lt;b&gt; for bold.</div>", html);
+			Assert.Contains("<a href='mailto:rd@x&#39;y'>R&amp;D &lt;team&gt;</a>", html);
 
 			list = CommentsOf("dQw4w9WgXcQ", Denied);
 			list.CommentsData.CommentSummaryTemplate = "<b>%userInfos%</b>: %content%";
 			html = Render(list);
 			Assert.Contains("<div class=\"CommentSummary\"><b><span class='userNameLabel'>carol</span></b>: See you next year.</div>", html);
+			Assert.Contains("<b><a href='mailto:rd@x&#39;y'>R&amp;D &lt;team&gt;</a></b>: Use &lt;b&gt; for bold.", html);
 		}
 
 		private static LinkButton DeleteButton(Control control, string commentId)

@@ -84,6 +84,9 @@ namespace SiteNote.Tests
 				Thread.CurrentPrincipal = fixture.Manager.AuthenticateUser("bob", "bob-secret");
 				PrincipalEcho echo = (PrincipalEcho)Activator.GetObject(typeof(PrincipalEcho), "tcp://127.0.0.1:9082/Echo.rem");
 				Assert.Equal("bob (Members)", echo.CallerName());
+				// a principal that the Security Manager did not issue is not taken
+				Thread.CurrentPrincipal = UserPrincipalTests.Principal("bob", new[] { "Members" }, "Articles", "3f000000|0");
+				Assert.Null(echo.CallerName());
 			}
 			finally
 			{

@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using System.Web;
 using System.Web.Security;
 using System.Web.SessionState;
 using System.Web.UI;
+using System.Xml;
 using TelbeTro.SiteNote.Components;
 using TelbeTro.SiteNote.Hierarchy;
 using TelbeTro.SiteNote.Web.Controls;
@@ -71,6 +74,44 @@ namespace SiteNote.Tests
 			{
 				Application_AcquireRequestState(this, EventArgs.Empty);
 			}
+
+			public string AuthenticateRequest()
+			{
+				typeof(TelbeTro.Suite.Core.Security.API.WWW.HttpModule).GetMethod("Application_OnAuthenticateRequest", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, new object[] { this, EventArgs.Empty });
+				return HttpContext.Current.User == null ? null : HttpContext.Current.User.Identity.Name;
+			}
+		}
+
+		[Fact]
+		public void APrincipalIdSignsInOnlyWithTheSitesFormsTicket()
+		{
+			string alice = "4a7e9c3d-2b1f-4e6a-9d8c-5f0e1a2b3c04";
+			Assert.NotNull(fixture.Manager);
+			System.Security.Principal.IPrincipal caller = Thread.CurrentPrincipal;
+			try
+			{
+				HttpRuntime.Cache.Remove("SecurityPrincipal_Anonymous");
+				HttpContext bare = Web.Request("/Default.aspx", "principalID=" + alice);
+				Assert.Null(new SecurityModule().AuthenticateRequest());
+				Assert.Equal(401, bare.Response.StatusCode);
+				HttpRuntime.Cache.Remove("SecurityPrincipal_Anonymous");
+				Web.Request("/Default.aspx", "principalID=" + HttpUtility.UrlEncode(FormsAuthentication.Encrypt(new FormsAuthenticationTicket(alice, false, 30))));
+				Assert.Equal("alice", new SecurityModule().AuthenticateRequest());
+				Web.Request("/Default.aspx");
+				Assert.Equal("anonymous", new SecurityModule().AuthenticateRequest());
+			}
+			finally
+			{
+				Thread.CurrentPrincipal = caller;
+			}
+		}
+
+		[Fact]
+		public void WithoutATimeZoneTheServersOwnIsUsed()
+		{
+			XmlDocument section = new XmlDocument();
+			section.LoadXml("<siteNote virtualPath=\"SiteNote\" hierarchyFile=\"Data/hierarchy.xml\" videosFile=\"App_Data/videos.xml\" />");
+			Assert.Equal(TimeZoneInfo.Local.Id, new Settings(section.DocumentElement).TimeZone.Id);
 		}
 
 		[Fact]

@@ -1,6 +1,14 @@
 using System;
+using System.Collections;
+using System.Configuration;
 using System.Diagnostics;
+using System.IO;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Messaging;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
+using System.Xml;
 using System.Xml.Schema;
 using TelbeTro.Suite.Core.Utils.Caching;
 using TelbeTro.Suite.Core.Utils.Collections;
@@ -86,6 +94,50 @@ namespace SiteNote.Tests
 			ErrorCode unknown = new ErrorCode(ApplicationCodes.Utils, ClientCodes.UserLogin, 2, TraceLevel.Error, "", null);
 			Assert.Equal("07-001-0002", unknown.LabelClientCode);
 		}
+
+		[Fact]
+		public void TheLabelFilesOfTheSectionSkipItsComments()
+		{
+			XmlDocument section = new XmlDocument();
+			section.LoadXml("<errorLabel directory=\"Data\"><!-- the site's labels --><file value=\"ErrorLabels.xml\" /></errorLabel>");
+			Assert.Equal(new ArrayList { "Data/ErrorLabels.xml" }, new TelbeTro.Suite.Core.Utils.Error.Configuration.Settings(section.DocumentElement).Files);
+		}
+
+		// the next sink of a one-way call, which has no reply
+		private class OneWaySink : BaseChannelObjectWithProperties, IServerChannelSink
+		{
+			public ServerProcessing ProcessMessage(IServerChannelSinkStack sinkStack, IMessage requestMsg, ITransportHeaders requestHeaders, Stream requestStream,
+				out IMessage responseMsg, out ITransportHeaders responseHeaders, out Stream responseStream)
+			{
+				responseMsg = null;
+				responseHeaders = null;
+				responseStream = null;
+				return ServerProcessing.OneWay;
+			}
+
+			public void AsyncProcessResponse(IServerResponseChannelSinkStack sinkStack, object state, IMessage msg, ITransportHeaders headers, Stream stream)
+			{
+			}
+
+			public Stream GetResponseStream(IServerResponseChannelSinkStack sinkStack, object state, IMessage msg, ITransportHeaders headers)
+			{
+				return null;
+			}
+
+			public IServerChannelSink NextChannelSink
+			{
+				get { return null; }
+			}
+		}
+
+		[Fact]
+		public void TheErrorSinkLetsAOneWayCallThrough()
+		{
+			IMessage response;
+			ITransportHeaders headers;
+			Stream stream;
+			Assert.Equal(ServerProcessing.OneWay, new ServerSink(new OneWaySink()).ProcessMessage(null, null, null, null, out response, out headers, out stream));
+		}
 	}
 
 	public class EncryptionTests
@@ -97,6 +149,11 @@ namespace SiteNote.Tests
 			string cipher = Encryption.Encrypt(secret);
 			Assert.NotEqual(secret, cipher);
 			Assert.Equal(secret, Encryption.Decrypt(cipher));
+			// the key and IV are the installation's own, from its settings
+			byte[] bytes = Convert.FromBase64String(cipher);
+			ICryptoTransform decryptor = new TripleDESCryptoServiceProvider().CreateDecryptor(
+				Convert.FromBase64String(ConfigurationManager.AppSettings["encryptionKey"]), Convert.FromBase64String(ConfigurationManager.AppSettings["encryptionIV"]));
+			Assert.Equal(secret, Encoding.Unicode.GetString(decryptor.TransformFinalBlock(bytes, 0, bytes.Length)));
 		}
 	}
 

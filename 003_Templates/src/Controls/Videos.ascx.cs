@@ -17,7 +17,7 @@ public partial class Controls_Videos : System.Web.UI.UserControl
     protected AjaxControlToolkit.Rating Rating;
     protected TelbeTro.SiteNote.Controls.CommentsList CommentsList;
 
-    protected void Page_Load(object sender, EventArgs e)
+    protected void Page_PreRender(object sender, EventArgs e)
     {
         if (this.Page.IsPostBack)
         {

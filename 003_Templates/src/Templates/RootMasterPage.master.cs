@@ -148,7 +148,7 @@ public partial class Templates_RootMasterPage : System.Web.UI.MasterPage
         }
         catch (Exception)
         {
-            return "en-US";
+            return "en";
         }
     }
 
@@ -160,7 +160,7 @@ public partial class Templates_RootMasterPage : System.Web.UI.MasterPage
         }
         catch (Exception)
         {
-            return "en-US";
+            return "EN";
         }
     }
 

@@ -36,7 +36,7 @@ namespace TelbeTro.Suite.Core.Security.API {
 		}
 		public override bool Equals(object o)
 		{
-			return (this.CompareTo(o) == 0);
+			return (o is PermissionValue && this.CompareTo(o) == 0);
 		}
 		public override int GetHashCode()
 		{

@@ -66,7 +66,7 @@ namespace ZalveNor
             double dd = 0;
             if (InitialVolume.Length > 0)
             {
-                if (Double.TryParse(InitialVolume, out dd))
+                if (Double.TryParse(InitialVolume, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dd))
                     volumeControl.setVolume(dd);
             }
             // PreviewImege
@@ -310,7 +310,7 @@ namespace ZalveNor
                 if (me.NaturalDuration.TimeSpan.TotalSeconds > 0)
                     if ((me.CurrentState == MediaElementState.Paused) || (me.CurrentState == MediaElementState.Stopped))
                     {
-                        progressBar.txtbTime.Text = string.Format("{0:00}:{1:00}", me.Position.Minutes, me.Position.Seconds) + " / " + string.Format("{0:00}:{1:00}", (int)me.NaturalDuration.TimeSpan.TotalMinutes,
+                        progressBar.txtbTime.Text = string.Format("{0:00}:{1:00}", (int)me.Position.TotalMinutes, me.Position.Seconds) + " / " + string.Format("{0:00}:{1:00}", (int)me.NaturalDuration.TimeSpan.TotalMinutes,
                                         (int)me.NaturalDuration.TimeSpan.TotalSeconds % 60) + " ";
                     }
             }
@@ -329,7 +329,7 @@ namespace ZalveNor
             {
                 if (me.NaturalDuration.TimeSpan.TotalSeconds > 0)
                 {
-                    progressBar.txtbTime.Text = string.Format("{0:00}:{1:00}", me.Position.Minutes, me.Position.Seconds) + " / " + string.Format("{0:00}:{1:00}", (int)me.NaturalDuration.TimeSpan.TotalMinutes,
+                    progressBar.txtbTime.Text = string.Format("{0:00}:{1:00}", (int)me.Position.TotalMinutes, me.Position.Seconds) + " / " + string.Format("{0:00}:{1:00}", (int)me.NaturalDuration.TimeSpan.TotalMinutes,
                                     (int)me.NaturalDuration.TimeSpan.TotalSeconds % 60) + " ";
                     // Aggiorna il valore della barra superiore
                     progressBar.sldrScrubber.Value = me.Position.TotalSeconds / me.NaturalDuration.TimeSpan.TotalSeconds;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -42,14 +43,14 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
             if (articleContext.SortDirection.Equals(SortDirection.Descending))
                 sortDirection = "desc";
 
-            string title = post.Title;
+            string title = HttpUtility.HtmlEncode(post.Title);
             string content = post.Content;
             string creationDate = post.LocalCreationDate.ToString(articleContext.ArticleInfo.DateFormat);
             string lastUpdate = post.LocalLastUpdate != DateTime.MinValue
                 ? post.LocalLastUpdate.ToString(articleContext.ArticleInfo.DateFormat)
                 : "";
-            string userName = post.UserName;
-            string userEmail = post.UserEmail;
+            string userName = HttpUtility.HtmlEncode(post.UserName);
+            string userEmail = HttpUtility.HtmlEncode(post.UserEmail);
             string nbComments = post.NbComments.ToString();
             string detailLink = "ChangeAnchor('Post=" + post.ID + ";sort=" + articleContext.SortExpression + "$" + sortDirection
                 + ";rows=" + articleContext.PagerSize + ";index=" + articleContext.PagerIndex + "')";
@@ -63,36 +64,37 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
             HtmlGenericControl actions = new HtmlGenericControl("span");
             actions.Attributes.Add("class", "PostHeaderAction");
 
-            if (!SecurityProvider.HasPermission(268435456UL))
-                return;
+            // without the stick permission the post is drawn without its stick buttons
+            if (SecurityProvider.HasPermission(268435456UL))
+            {
+                LinkButton stickButton = new LinkButton();
+                stickButton.CssClass = "StickPostButton";
+                stickButton.Text = articleContext.ArticleInfo.StickButtonText;
+                stickButton.ToolTip = articleContext.ArticleInfo.StickButtonTitle;
+                stickButton.ID = "Stick";
+                stickButton.Click += new EventHandler(Stick_Click);
+                stickButton.CommandArgument = post.ID.ToString();
 
-            LinkButton stickButton = new LinkButton();
-            stickButton.CssClass = "StickPostButton";
-            stickButton.Text = articleContext.ArticleInfo.StickButtonText;
-            stickButton.ToolTip = articleContext.ArticleInfo.StickButtonTitle;
-            stickButton.ID = "Stick";
-            stickButton.Click += new EventHandler(Stick_Click);
-            stickButton.CommandArgument = post.ID.ToString();
+                LinkButton unStickButton = new LinkButton();
+                unStickButton.CssClass = "UnStickPostButton";
+                unStickButton.Text = articleContext.ArticleInfo.UnStickButtonText;
+                unStickButton.ToolTip = articleContext.ArticleInfo.UnStickButtonTooltip;
+                unStickButton.ID = "UnStick";
+                unStickButton.Click += new EventHandler(UnStick_Click);
+                unStickButton.CommandArgument = post.ID.ToString();
 
-            LinkButton unStickButton = new LinkButton();
-            unStickButton.CssClass = "UnStickPostButton";
-            unStickButton.Text = articleContext.ArticleInfo.UnStickButtonText;
-            unStickButton.ToolTip = articleContext.ArticleInfo.UnStickButtonTooltip;
-            unStickButton.ID = "UnStick";
-            unStickButton.Click += new EventHandler(UnStick_Click);
-            unStickButton.CommandArgument = post.ID.ToString();
+                LinkButton moveUpButton = new LinkButton();
+                moveUpButton.CssClass = "MoveUpPostButton";
+                moveUpButton.Text = "Move Up";
+                moveUpButton.ID = "MoveUp";
+                moveUpButton.Click += new EventHandler(MoveUp_Click);
+                moveUpButton.CommandArgument = post.ID.ToString();
 
-            LinkButton moveUpButton = new LinkButton();
-            moveUpButton.CssClass = "MoveUpPostButton";
-            moveUpButton.Text = "Move Up";
-            moveUpButton.ID = "MoveUp";
-            moveUpButton.Click += new EventHandler(MoveUp_Click);
-            moveUpButton.CommandArgument = post.ID.ToString();
-
-            if (!post.StickOrder.HasValue)
-                actions.Controls.Add(stickButton);
-            else
-                actions.Controls.Add(unStickButton);
+                if (!post.StickOrder.HasValue)
+                    actions.Controls.Add(stickButton);
+                else
+                    actions.Controls.Add(unStickButton);
+            }
 
             if (SecurityProvider.HasPermission(33554432UL))
             {
@@ -175,8 +177,8 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
         private void Delete_Click(object sender, EventArgs e)
         {
             LinkButton button = (LinkButton)sender;
-            SiteNotePage page = (SiteNotePage)button.Page;
-            SiteNotePage onlinePage = TelbeTro.SiteNote.Components.Settings._settings.HierarchyProvider
+            SiteNotePage page = button.Page as SiteNotePage;
+            SiteNotePage onlinePage = page == null ? null : TelbeTro.SiteNote.Components.Settings._settings.HierarchyProvider
                 .GetPageWithPath(page.SiteNotePageInfo.VirtualPath.Replace(".off.aspx", ".aspx"));
             bool notify = onlinePage != null;
             DeletePost(button.CommandArgument, notify);

@@ -126,7 +126,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
             string _authorName = "Anonymous";
             try
             {
-                if (HttpContext.Current.User.Identity.Name != null)
+                if (!String.IsNullOrEmpty(HttpContext.Current.User.Identity.Name))
                 {
                     if (BasePostsWebPart.IncludeInSiteNote())
                     {
@@ -211,7 +211,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
             {
                 try
                 {
-                    if (HttpContext.Current.User.Identity.Name != null)
+                    if (!String.IsNullOrEmpty(HttpContext.Current.User.Identity.Name))
                     {
                         if (BasePostsWebPart.IncludeInSiteNote())
                         {
@@ -224,11 +224,16 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                         }
                     }
                 }
-                catch
-                { }
+                catch (Exception e)
+                {
+                    //the comment of a signed-in user whose member is not found is not stored as Anonymous
+                    System.Diagnostics.Trace.WriteLine("CommentControl AddComment - " + e.Message);
+                    throw;
+                }
 
 
-                TelbeTro.SiteNote.Hierarchy.SiteNotePage snPage = Settings._settings.HierarchyProvider.GetPageWithPath(((TelbeTro.SiteNote.Hierarchy.SiteNotePage)(object)Page).SiteNotePageInfo.VirtualPath.Replace(".off.aspx", ".aspx"));
+                TelbeTro.SiteNote.Hierarchy.SiteNotePage page = Page as TelbeTro.SiteNote.Hierarchy.SiteNotePage;
+                TelbeTro.SiteNote.Hierarchy.SiteNotePage snPage = page == null ? null : Settings._settings.HierarchyProvider.GetPageWithPath(page.SiteNotePageInfo.VirtualPath.Replace(".off.aspx", ".aspx"));
 
             
         

@@ -119,7 +119,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
             string _authorName = "Anonymous";
             try
             {
-                if (HttpContext.Current.User.Identity.Name != null)
+                if (!String.IsNullOrEmpty(HttpContext.Current.User.Identity.Name))
                 {
                     if (BasePostsWebPart.IncludeInSiteNote())
                     {

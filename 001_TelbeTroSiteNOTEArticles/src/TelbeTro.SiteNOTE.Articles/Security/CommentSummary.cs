@@ -5,6 +5,7 @@ using TelbeTro.SiteNote.Hierarchy;
 namespace TelbeTro.SiteNOTE.Articles.Templates
 {
     using System;
+    using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
@@ -64,8 +65,8 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
                 comment = (Comment)container.DataItem;
                 string commentContent = comment.Content;
                 string commentCreationDate = comment.LocalCreationDate.ToString(articleContext.ArticleInfo.DateFormat);
-                string commentUserName = comment.UserName;
-                string commentUserEmail = comment.UserEmail;
+                string commentUserName = HttpUtility.HtmlEncode(comment.UserName);
+                string commentUserEmail = HttpUtility.HtmlEncode(comment.UserEmail);
 
                 HtmlGenericControl divCommentAction = new HtmlGenericControl("span");
                 divCommentAction.Attributes.Add("class", "CommentAction");
@@ -147,8 +148,8 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
         private void Delete_Click(object sender, EventArgs e)
         {
             LinkButton linkBtnDelete = ((LinkButton)sender);
-            SiteNote.Hierarchy.SiteNotePage sPage = (SiteNote.Hierarchy.SiteNotePage)linkBtnDelete.Page;
-            SiteNotePage oSp = Settings._settings.HierarchyProvider.GetPageWithPath(sPage.SiteNotePageInfo.VirtualPath.Replace(".off.aspx", ".aspx"));
+            SiteNote.Hierarchy.SiteNotePage sPage = linkBtnDelete.Page as SiteNote.Hierarchy.SiteNotePage;
+            SiteNotePage oSp = sPage == null ? null : Settings._settings.HierarchyProvider.GetPageWithPath(sPage.SiteNotePageInfo.VirtualPath.Replace(".off.aspx", ".aspx"));
             DeleteComment(postId, linkBtnDelete.CommandArgument, (oSp != null));
             
             if (ListUpdated != null)

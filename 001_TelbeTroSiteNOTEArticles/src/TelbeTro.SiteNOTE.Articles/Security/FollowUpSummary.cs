@@ -4,6 +4,7 @@ using TelbeTro.SiteNote.Hierarchy;
 namespace TelbeTro.SiteNOTE.Articles.Templates
 {
     using System;
+    using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
@@ -66,8 +67,8 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
 
                 if (FollowUpLastUpdate == "01/01/01 01:00") { FollowUpLastUpdate = ""; }
 
-                string FollowUpUserName = FollowUp.UserName;
-                string FollowUpUserEmail = FollowUp.UserEmail;
+                string FollowUpUserName = HttpUtility.HtmlEncode(FollowUp.UserName);
+                string FollowUpUserEmail = HttpUtility.HtmlEncode(FollowUp.UserEmail);
 
                 HtmlGenericControl divFollowUpAction = new HtmlGenericControl("span");
                 divFollowUpAction.Attributes.Add("class", "FollowUpAction");

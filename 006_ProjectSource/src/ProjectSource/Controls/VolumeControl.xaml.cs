@@ -22,7 +22,11 @@ namespace ZalveNor
         void sldrVolume_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             if (isMuted)
+            {
+                // the volume the user chose is the one that comes back
+                oldVolumeValue = sldrVolume.Value;
                 rectEvents_MouseLeftButtonUp(sender, null);
+            }
 
             updateVolumeLevel(sldrVolume.Value);
         }

@@ -133,6 +133,7 @@ namespace TelbeTro.SiteNOTE.Articles
         }
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
             SetModeView();
         }
         //Called when the web part needs to create its UI controls. Note that the control hierarchy will not be created until this is called.
@@ -152,7 +153,9 @@ namespace TelbeTro.SiteNOTE.Articles
                 if (!String.IsNullOrEmpty(sorting))
                 {
                     string[] tabStr = sorting.Split('$');
-                    articleContext.SortExpression = tabStr[0];
+                    // only a property of the posts sorts them
+                    if (typeof(Post).GetProperty(tabStr[0]) != null)
+                        articleContext.SortExpression = tabStr[0];
                     if (tabStr.Length > 1)
                         articleContext.SortDirection = tabStr[1] == "asc" ? SortDirection.Ascending : SortDirection.Descending;
                 }
@@ -202,7 +205,9 @@ namespace TelbeTro.SiteNOTE.Articles
                 if (!String.IsNullOrEmpty(urlParams["post"]))
                 {
                     var id = urlParams["post"];
-                    BindPost(parent, new Guid(id));
+                    Guid postId;
+                    if (Guid.TryParse(id, out postId))
+                        BindPost(parent, postId);
                 }
             }
 

@@ -178,7 +178,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
 
                                 contentToDisplay = contentToDisplay.Replace(
                                                                                 "[File]" + attachment + "[/File]",
-                                                                                "<a target='_blank' href='" + HttpContext.Current.Request.ApplicationPath + "GetFile.aspx?uri=" + HttpContext.Current.Server.UrlEncode(sAbsoluteDirectoryPath + filePath) + "'>" + attachment + "</a>"
+                                                                                "<a target='_blank' href='" + VirtualPathUtility.AppendTrailingSlash(HttpContext.Current.Request.ApplicationPath) + "GetFile.aspx?uri=" + HttpContext.Current.Server.UrlEncode(sAbsoluteDirectoryPath + filePath) + "'>" + attachment + "</a>"
                                                                            );
 
                             }
@@ -189,10 +189,11 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
 
                 }
 
-                string sUser = "Anonymous";
+                //a visitor without a name owns no post
+                string sUser = null;
                 try
                 {
-                    if (HttpContext.Current.User.Identity.Name != null)
+                    if (!String.IsNullOrEmpty(HttpContext.Current.User.Identity.Name))
                     {
                         if (BasePostsWebPart.IncludeInSiteNote())
                         {
@@ -219,7 +220,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                 if (post.NbComments > 0 || post.UserName != sUser)
                 {
                     TitleLabelDetail = new Label();
-                    TitleLabelDetail.Text = post.Title;
+                    TitleLabelDetail.Text = HttpUtility.HtmlEncode(post.Title);
                     TitleLabelDetail.ID = "TitleLabel";
                     TitleLabelDetail.Attributes.Add("class", "PostsReadTitle");
                     Controls.Add(TitleLabelDetail);
@@ -292,7 +293,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
             StringBuilder br = new StringBuilder(sContent);
 
             // Match href
-            Regex myRegex = new Regex(@"<a.+(?<href>href=""[\w:\/\.\?\=&%]*"").*>", RegexOptions.IgnoreCase);
+            Regex myRegex = new Regex(@"<a[^>]+(?<href>href=""[\w:\/\.\?\=&%]*"")[^>]*>", RegexOptions.IgnoreCase);
 
             MatchCollection matches = myRegex.Matches(sContent);
             int offset = 0;
@@ -541,7 +542,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
             string sUser = "Anonymous";
             try
             {
-                if (HttpContext.Current.User.Identity.Name != null)
+                if (!String.IsNullOrEmpty(HttpContext.Current.User.Identity.Name))
                 {
                     if (BasePostsWebPart.IncludeInSiteNote())
                     {
@@ -666,11 +667,11 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
             {
 
 
-                string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "tmpFiles_" + Path.DirectorySeparatorChar;
+                string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "tmpFiles_" + Path.DirectorySeparatorChar + Context.Session.SessionID + Path.DirectorySeparatorChar;
 
 
                 string fileName = FileUploadBox.PostedFile.FileName;
-                fileName = fileName.Substring(fileName.LastIndexOf("\\") + 1, fileName.Length - fileName.LastIndexOf("\\") - 1);
+                fileName = fileName.Substring(fileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
 
                 try
                 {
@@ -680,17 +681,18 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                        Directory.CreateDirectory(strDirectoryPath);
                         
                     }
-                    FileUploadBox.SaveAs(strDirectoryPath + fileName);
+                    //until its post is saved, an upload carries the suffix that the site never serves
+                    FileUploadBox.SaveAs(strDirectoryPath + fileName + ".resx");
 
 
                     FileUploadResultLabel.Text = "File name: " + fileName + "(" + FileUploadBox.PostedFile.ContentLength + " kb)";
+
+                    editor.Text += "\n[File]" + fileName + "[/File]";
                 }
                 catch (Exception ex)
                 {
                     FileUploadResultLabel.Text = "ERROR: " + ex.Message.ToString();
                 }
-
-                editor.Text += "\n[File]" + fileName + "[/File]";
 
             }
 
@@ -704,16 +706,20 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                 this.ListUpdated(this, new EventArgs());
             }
 
-            TitleTextBox.Text = "";
-            editor.Text = "";
+            //a post without title or content is not added: the form keeps what was typed
+            if (TitleTextBox.Text.Trim() != "" && editor.Text.Trim() != "")
+            {
+                TitleTextBox.Text = "";
+                editor.Text = "";
+            }
 
 
         }
 
         private void Update_Click(System.Object sender, System.EventArgs e)
         {
-            SiteNotePage page = (SiteNotePage)Page;
-            SiteNotePage pageNotify = Settings._settings.HierarchyProvider.GetPageWithPath(page.SiteNotePageInfo.VirtualPath.Replace(".off.aspx",".aspx"));
+            SiteNotePage page = Page as SiteNotePage;
+            SiteNotePage pageNotify = page == null ? null : Settings._settings.HierarchyProvider.GetPageWithPath(page.SiteNotePageInfo.VirtualPath.Replace(".off.aspx",".aspx"));
                 
             bool bool_notify = (pageNotify != null);
 
@@ -794,7 +800,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                 string email = "";
                 try
                 {
-                    if (HttpContext.Current.User.Identity.Name != null)
+                    if (!String.IsNullOrEmpty(HttpContext.Current.User.Identity.Name))
                     {
                         if (BasePostsWebPart.IncludeInSiteNote())
                         {
@@ -809,10 +815,15 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                         }
                     }
                 }
-                catch { }
+                catch (Exception e)
+                {
+                    //the post of a signed-in user whose member is not found is not stored as Anonymous
+                    Trace.WriteLine("PostControl AddPost - " + e.Message);
+                    throw;
+                }
 
-                SiteNotePage siteNotePage = (SiteNotePage)Page;
-                SiteNotePage pageNotify = Settings._settings.HierarchyProvider.GetPageWithPath(siteNotePage.SiteNotePageInfo.VirtualPath.Replace(".off.aspx",".aspx"));
+                SiteNotePage siteNotePage = Page as SiteNotePage;
+                SiteNotePage pageNotify = siteNotePage == null ? null : Settings._settings.HierarchyProvider.GetPageWithPath(siteNotePage.SiteNotePageInfo.VirtualPath.Replace(".off.aspx",".aspx"));
                 
                 bool bool_notify = (pageNotify != null);
                 
@@ -831,7 +842,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
 
         private void MoveFilesfromTMPFolder(string sContent, string postID)
         {
-            string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "tmpFiles_" + Path.DirectorySeparatorChar;
+            string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "tmpFiles_" + Path.DirectorySeparatorChar + Context.Session.SessionID + Path.DirectorySeparatorChar;
             string strCleanTargetDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + postID + "_";
 
             string[] files;
@@ -843,7 +854,8 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                 {
                     string filename = file.Substring(0, file.IndexOf("[/File]"));
 
-                    if (File.Exists(strDirectoryPath + filename))
+                    //a file name only: the file stays in its folders
+                    if (filename == Path.GetFileName(filename) && File.Exists(strDirectoryPath + filename + ".resx"))
                     {
 
                         // Move the file.
@@ -851,16 +863,16 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                         {
                             if (Settings._settings.SecureFileAccess)
                             {
-                                File.Move(strDirectoryPath + filename, strCleanTargetDirectoryPath + filename + ".resx");
+                                File.Move(strDirectoryPath + filename + ".resx", strCleanTargetDirectoryPath + filename + ".resx");
                             }
                             else
                             {
-                                File.Move(strDirectoryPath + filename, strCleanTargetDirectoryPath + filename);
+                                File.Move(strDirectoryPath + filename + ".resx", strCleanTargetDirectoryPath + filename);
                             }
                         }
                         else
                         {
-                            File.Move(strDirectoryPath + filename, strCleanTargetDirectoryPath + filename + ".resx");
+                            File.Move(strDirectoryPath + filename + ".resx", strCleanTargetDirectoryPath + filename + ".resx");
                         }
 
                     }
@@ -868,10 +880,13 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
 
             }
 
-            //Clean tmpFiles
-            foreach (var tFile in Directory.GetFiles(strDirectoryPath))
+            //Clean this session's tmpFiles
+            if (Directory.Exists(strDirectoryPath))
             {
-                File.Delete(tFile);
+                foreach (var tFile in Directory.GetFiles(strDirectoryPath))
+                {
+                    File.Delete(tFile);
+                }
             }
         }
 

@@ -54,6 +54,7 @@ namespace TelbeTro.SiteNote.Articles.Classes
                     try
                     {
                         File.Delete(_fileName);
+                        _value = default(T);
                     }
                     catch
                     {
@@ -96,6 +97,7 @@ namespace TelbeTro.SiteNote.Articles.Classes
                 {
                     Trace.WriteLine(DateTime.Now.ToString() + " - Load (Persistable) - " + e.Message);
                     Trace.Flush();
+                    throw;
                 }
             }
             finally
@@ -129,6 +131,7 @@ namespace TelbeTro.SiteNote.Articles.Classes
                     {
                         Trace.WriteLine(DateTime.Now.ToString() + " - Save (Persistable) - " + e.Message);
                         Trace.Flush();
+                        throw;
                     }
                 }
                 finally

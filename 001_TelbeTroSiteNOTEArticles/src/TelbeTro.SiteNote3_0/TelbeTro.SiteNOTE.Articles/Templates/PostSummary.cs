@@ -1,4 +1,5 @@
 using System;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -56,7 +57,7 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
         {
             HtmlGenericControl title = new HtmlGenericControl("div");
             title.Attributes.Add("class", "PostHeaderTitle");
-            title.InnerHtml = post.Title;
+            title.InnerText = post.Title;
             HtmlGenericControl date = new HtmlGenericControl("div");
             date.Attributes.Add("class", "PostHeaderDate");
             date.InnerText = ArticleContext.ArticleInfo.PostSummaryCreationDateText.Replace("%creationDate%", post.LocalCreationDate.ToString(ArticleContext.ArticleInfo.DateFormat));
@@ -85,11 +86,11 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
             string detailLink = "ChangeAnchor('Post=" + post.ID + ";sort=" + ArticleContext.SortExpression + "$" + sortDirection
                 + ";rows=" + ArticleContext.PagerSize + ";index=" + ArticleContext.PagerIndex + "')";
 
-            string summary = template.Replace("%title%", post.Title)
+            string summary = template.Replace("%title%", HttpUtility.HtmlEncode(post.Title))
                 .Replace("%content%", post.Content)
                 .Replace("%creationDate%", post.LocalCreationDate.ToString(ArticleContext.ArticleInfo.DateFormat))
-                .Replace("%userName%", post.UserName)
-                .Replace("%userEmail%", post.UserEmail)
+                .Replace("%userName%", HttpUtility.HtmlEncode(post.UserName))
+                .Replace("%userEmail%", HttpUtility.HtmlEncode(post.UserEmail))
                 .Replace("%nbComments%", post.NbComments.ToString())
                 .Replace("%lastUpdate%", lastUpdate)
                 .Replace("%detailJSLink%", detailLink);

@@ -1,4 +1,5 @@
 using System;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -26,14 +27,14 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
             if (ArticleContext.SortDirection.Equals(SortDirection.Descending)) { sortDir = "desc"; }
             
             
-            string postTitle = post.Title;
+            string postTitle = HttpUtility.HtmlEncode(post.Title);
             string postContent = post.Content;
             string postCreationDate = post.LocalCreationDate.ToString(ArticleContext.ArticleInfo.DateFormat);
 
             string postLastUpdate = (post.LocalLastUpdate != DateTime.MinValue) ? post.LocalLastUpdate.ToString(ArticleContext.ArticleInfo.DateFormat) : "";
 
-            string postUserName = post.UserName;
-            string postUserEmail = post.UserEmail;
+            string postUserName = HttpUtility.HtmlEncode(post.UserName);
+            string postUserEmail = HttpUtility.HtmlEncode(post.UserEmail);
             string postNbComments = post.NbComments.ToString();
             string strPostAnchor = "ChangeAnchor('Post="+post.ID + 
                 ";sort="+ ArticleContext.SortExpression +"$"+sortDir+
@@ -157,8 +158,8 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
         {
             LinkButton linkBtnDelete = ((LinkButton)sender);
 
-            SiteNotePage sPage = (SiteNotePage)linkBtnDelete.Page;
-            SiteNotePage oSp = Settings._settings.HierarchyProvider.GetPageWithPath(sPage.SiteNotePageInfo.VirtualPath.Replace(".off.aspx", ".aspx"));
+            SiteNotePage sPage = linkBtnDelete.Page as SiteNotePage;
+            SiteNotePage oSp = sPage == null ? null : Settings._settings.HierarchyProvider.GetPageWithPath(sPage.SiteNotePageInfo.VirtualPath.Replace(".off.aspx", ".aspx"));
             DeletePost(linkBtnDelete.CommandArgument, (oSp != null));
             this.Refresh();
         }

@@ -87,10 +87,10 @@ namespace TelbeTro.SiteNOTE.Comments.Templates
                     li.Attributes.Add("class", "CommentsListOdd");
                 }
 
-                string Content = comment.Content;
+                string Content = HttpUtility.HtmlEncode(comment.Content);
                 string DateTime = comment.LocalCreationDate.ToString(commInfo.DateFormat);
-                string Name = comment.UserName;
-                string Email = comment.UserEmail;
+                string Name = HttpUtility.HtmlEncode(comment.UserName);
+                string Email = HttpUtility.HtmlEncode(comment.UserEmail);
                 //Declare all the controls being used.
 
                 HtmlGenericControl spDel = new HtmlGenericControl("span");

@@ -13,6 +13,8 @@ namespace TelbeTro.SiteNote.Components
 	///           timeZone="Europe/Brussels" hierarchyFile="App_Data/hierarchy.xml" videosFile="App_Data/videos.xml"&gt;
 	///   &lt;htmlEditor stylesheet="a.css,b.css" /&gt;
 	/// &lt;/siteNote&gt;
+	/// timeZone is an id of the host's time zones ("Romance Standard Time" on Windows, "Europe/Brussels" under Mono);
+	/// without it the server's own time zone is used.
 	/// </summary>
 	public class Settings
 	{
@@ -33,7 +35,7 @@ namespace TelbeTro.SiteNote.Components
 			rootPage = Attribute(section, "rootPage");
 			design = Attribute(section, "design");
 			secureFileAccess = Attribute(section, "secureFileAccess") == "true";
-			timeZone = TimeZoneInfo.FindSystemTimeZoneById(Attribute(section, "timeZone"));
+			timeZone = Attribute(section, "timeZone") == "" ? TimeZoneInfo.Local : TimeZoneInfo.FindSystemTimeZoneById(Attribute(section, "timeZone"));
 			htmlEditor = new HtmlEditorSettings(Attribute(section.SelectSingleNode("htmlEditor"), "stylesheet"));
 			hierarchyProvider = new HierarchyProvider(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Attribute(section, "hierarchyFile")));
 			videoProvider = new VideoProvider(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Attribute(section, "videosFile")));

@@ -7,7 +7,7 @@ using TelbeTro.SiteNote.Components;
 namespace TelbeTro.SiteNote.WWW
 {
 	/// <summary>
-	/// Sends a file of the site: GetFile.aspx?uri=:&lt;virtual path&gt;[&amp;attachment=true].
+	/// Sends an attachment, a file of a page's Persist folder: GetFile.aspx?uri=:&lt;virtual path&gt;[&amp;attachment=true].
 	/// With SecureFileAccess the stored file carries a ".resx" suffix, which the site never serves itself.
 	/// </summary>
 	public class GetFile : Page
@@ -19,7 +19,7 @@ namespace TelbeTro.SiteNote.WWW
 			if (uri.StartsWith(":"))
 				uri = uri.Substring(1);
 			string file = Server.MapPath(uri) + (Settings._settings.SecureFileAccess ? ".resx" : "");
-			if (uri == "" || !File.Exists(file))
+			if (uri == "" || !File.Exists(file) || Path.GetFileName(Path.GetDirectoryName(file)) != "Persist")
 			{
 				Response.StatusCode = 404;
 				return;

@@ -23,7 +23,7 @@ namespace TelbeTro.Suite.Core.Security.API.Principal
 		{
 			if (msg is IMethodCallMessage)
 			{
-				if (Thread.CurrentPrincipal.Identity != null && Thread.CurrentPrincipal.Identity.GetType() == typeof(UserIdentity))
+				if (Thread.CurrentPrincipal is UserPrincipal && Thread.CurrentPrincipal.Identity != null && Thread.CurrentPrincipal.Identity.GetType() == typeof(UserIdentity))
 				{
 					LogicalCallContext callContext = (LogicalCallContext)msg.Properties["__CallContext"];
 					callContext.SetData("SecurityModulePrincipal", Thread.CurrentPrincipal);

@@ -4,6 +4,8 @@ using System.Threading;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Messaging;
+using TelbeTro.Suite.Core.Utils.Remoting;
+using TelbeTro.Suite.Core.Security.API.Configuration;
 
 namespace TelbeTro.Suite.Core.Security.API.Principal
 {
@@ -37,8 +39,9 @@ namespace TelbeTro.Suite.Core.Security.API.Principal
 			LogicalCallContext callContext = (LogicalCallContext)requestMsg.Properties["__CallContext"];
 			if (callContext != null &&  callContext.GetData("SecurityModulePrincipal") != null)
 			{
+				// the caller's principal is only its claim: its roles and permissions come from the Security Manager
 				UserPrincipal principal = (UserPrincipal)callContext.GetData("SecurityModulePrincipal");
-				Thread.CurrentPrincipal = principal;
+				Thread.CurrentPrincipal = ((ISecurityManager)ServiceHelper._GetManager(Settings._ServiceName)).AuthenticateUser(principal.Id);
 			}
 
 			ServerProcessing spResult = _next.ProcessMessage(sinkStack, 

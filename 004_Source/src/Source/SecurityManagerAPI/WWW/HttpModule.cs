@@ -95,11 +95,18 @@ namespace TelbeTro.Suite.Core.Security.API.WWW
 					{
 						try
 						{
+							// principalID carries the site's Forms ticket of a user, as the Forms cookie does
 							if (HttpContext.Current.Request["principalID"] != null)
-								principal = manager.AuthenticateUser(new Guid(HttpContext.Current.Request["principalID"]));
+							{
+								FormsAuthenticationTicket ticket = FormsAuthentication.Decrypt(HttpContext.Current.Request["principalID"]);
+								if (ticket != null && !ticket.Expired)
+									principal = manager.AuthenticateUser(new Guid(ticket.Name));
+							}
 							if (principal == null)
+							{
 								principal = manager.GetAnonymousUser();
-							HttpContext.Current.Cache.Add("SecurityPrincipal_Anonymous", principal, null, DateTime.MaxValue, TimeSpan.FromMinutes(10), CacheItemPriority.Normal, null);
+								HttpContext.Current.Cache.Add("SecurityPrincipal_Anonymous", principal, null, DateTime.MaxValue, TimeSpan.FromMinutes(10), CacheItemPriority.Normal, null);
+							}
 						}
 						catch (Exception e)
 						{

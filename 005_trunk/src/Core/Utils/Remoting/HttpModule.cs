@@ -24,12 +24,20 @@ namespace TelbeTro.Suite.Core.Utils.Remoting
                 HttpContext.Current.Application.Add("ApplicationPath", path);
             }
 
-			if ( System.Web.HttpContext.Current.Application["RemotingConfiguration"] == null )
+			System.Web.HttpContext.Current.Application.Lock();
+			try
 			{
-				string 	filename = System.Web.HttpContext.Current.Request.PhysicalApplicationPath + "web.config";
+				if ( System.Web.HttpContext.Current.Application["RemotingConfiguration"] == null )
+				{
+					string 	filename = System.Web.HttpContext.Current.Request.PhysicalApplicationPath + "web.config";
 
-				RemotingConfiguration.Configure( filename );
-				System.Web.HttpContext.Current.Application.Add("RemotingConfiguration" , true  );
+					RemotingConfiguration.Configure( filename );
+					System.Web.HttpContext.Current.Application.Add("RemotingConfiguration" , true  );
+				}
+			}
+			finally
+			{
+				System.Web.HttpContext.Current.Application.UnLock();
 			}
 
 		}

@@ -47,12 +47,15 @@ namespace TelbeTro.Suite.Core.Utils.Remoting
 		/// </summary>
 		private static void RegisterChannel()
 		{
-			if ( channel == null )
+			lock (typeof(RemotingHelper))
 			{
-			    channel = new TcpChannel();
-			
-			ChannelServices.RegisterChannel( channel );
-		    }
+				if ( channel == null )
+				{
+				    channel = new TcpChannel();
+				
+				ChannelServices.RegisterChannel( channel );
+			    }
+			}
 		}
 		/// <summary>
 		/// UnregisterChannel

@@ -72,8 +72,9 @@ namespace TelbeTro.Suite.Core.Utils.Remoting
 								return manager;
 							}
 						}
-						catch
+						catch (Exception e)
 						{
+							System.Diagnostics.Trace.WriteLine("ServiceHelper Exception : " + serviceName + " - " + e.Message + "\n" + e.StackTrace);
 						}
 					}
 				}

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -18,8 +19,8 @@ namespace TelbeTro.Suite.Core.Utils.Security
 		{
 			UnicodeEncoding ByteConverter = new UnicodeEncoding();
 			byte[] bytes = ByteConverter.GetBytes(Source);
-			byte[] btKey = {1,2,3,4,5,6,7,8, 9,10,11,12,13,14,15,16, 17,18,19,20,21,22,23,24};
-			byte[] btIV = {16,17,18,19,20,21,22,23, 16,17,18,19,20,21,22,23, 16,17,18,19,20,21,22,23};
+			byte[] btKey = Convert.FromBase64String(ConfigurationManager.AppSettings["encryptionKey"]);
+			byte[] btIV = Convert.FromBase64String(ConfigurationManager.AppSettings["encryptionIV"]);
 
 			MemoryStream msReader = new MemoryStream(bytes);
 			MemoryStream msWriter = new MemoryStream();
@@ -51,8 +52,8 @@ namespace TelbeTro.Suite.Core.Utils.Security
 		public static string Decrypt(string Source)
 		{
 			byte[] bytes = Convert.FromBase64String(Source);
-			byte[] btKey = {1,2,3,4,5,6,7,8, 9,10,11,12,13,14,15,16, 17,18,19,20,21,22,23,24};
-			byte[] btIV = {16,17,18,19,20,21,22,23, 16,17,18,19,20,21,22,23, 16,17,18,19,20,21,22,23};
+			byte[] btKey = Convert.FromBase64String(ConfigurationManager.AppSettings["encryptionKey"]);
+			byte[] btIV = Convert.FromBase64String(ConfigurationManager.AppSettings["encryptionIV"]);
 
 			MemoryStream msReader = new MemoryStream(bytes);
 			MemoryStream msWriter = new MemoryStream();

@@ -24,7 +24,8 @@ namespace TelbeTro.SiteNote.Components.Videos
 			if (data != null)
 				return data;
 			data = new XmlDocument();
-			data.Load(file);
+			lock (this)
+				data.Load(file);
 			return data;
 		}
 

@@ -92,14 +92,15 @@ namespace TelbeTro.Suite.Core.Utils.Caching
 				lock (itemsByKey)
 				{
 					cacheItem = (CacheItem) itemsByKey[key];
-					return cacheItem.Value;
+					return cacheItem == null ? null : cacheItem.Value;
 				}
 			}
 			return null;
 		}
 		public IEnumerator GetEnumerator()
 		{
-			return itemsByKey.Values.GetEnumerator();
+			lock (itemsByKey)
+				return new ArrayList(itemsByKey.Values).GetEnumerator();
 		}
 		public bool ContainsKey(string key)
 		{
@@ -108,10 +109,11 @@ namespace TelbeTro.Suite.Core.Utils.Caching
 		public string Allkey()
 		{
 			string s="";
-			foreach(string key in itemsByKey.Keys) 
-			{
-				s += "," +key;
-			}
+			lock (itemsByKey)
+				foreach(string key in itemsByKey.Keys) 
+				{
+					s += "," +key;
+				}
 			
 			return s ;
 		}		

@@ -87,7 +87,7 @@ namespace TelbeTro.Suite.Core.Utils.Caching
 						return false;
 					vals.Remove(cacheItem.Key);
 					if (vals.Count == 0)
-						items.Remove(cacheItem.ExpirationDate);
+						items.Remove(oldDate);
 					if (items.ContainsKey(cacheItem.ExpirationDate))
 					{
 						vals = (Hashtable) items[cacheItem.ExpirationDate];

@@ -79,13 +79,16 @@ namespace TelbeTro.Suite.Core.Utils.Error
 
 		public static void SetLastError(ErrorCode errorCode)
 		{
-			if (_threadErrors.ContainsKey(AppDomain.GetCurrentThreadId()))
-				((ArrayList) _threadErrors[AppDomain.GetCurrentThreadId()]).Add(errorCode);
-			else
+			lock (_threadErrors.SyncRoot)
 			{
-				ArrayList list = new ArrayList();
-				list.Add(errorCode);
-				_threadErrors.Add(AppDomain.GetCurrentThreadId(), list);
+				if (_threadErrors.ContainsKey(AppDomain.GetCurrentThreadId()))
+					((ArrayList) _threadErrors[AppDomain.GetCurrentThreadId()]).Add(errorCode);
+				else
+				{
+					ArrayList list = new ArrayList();
+					list.Add(errorCode);
+					_threadErrors.Add(AppDomain.GetCurrentThreadId(), list);
+				}
 			}
 		}
 

@@ -52,7 +52,7 @@ namespace TelbeTro.Suite.Core.Utils.Error
 				_next.ProcessMessage(sinkStack, requestMsg, 
 				requestHeaders, requestStream, out responseMsg, out 
 				responseHeaders, out responseStream);
-			LogicalCallContext callContext = (LogicalCallContext)responseMsg.Properties["__CallContext"];
+			LogicalCallContext callContext = responseMsg == null ? null : (LogicalCallContext)responseMsg.Properties["__CallContext"];
 			if (callContext != null) 
 			{
 				ArrayList errors = ErrorManagement.AllErrors;

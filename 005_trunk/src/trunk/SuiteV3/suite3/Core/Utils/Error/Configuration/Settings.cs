@@ -17,7 +17,8 @@ namespace TelbeTro.Suite.Core.Utils.Error.Configuration
 			files = new ArrayList();
 			foreach(XmlNode node in section.ChildNodes) 
 			{
-				files.Add(rootDir + "/" + node.Attributes.GetNamedItem("value").Value);
+				if (node is XmlElement)
+					files.Add(rootDir + "/" + node.Attributes.GetNamedItem("value").Value);
 			}
 		}
 
