@@ -73,6 +73,12 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
 
         public event EventHandler ListUpdated;
 
+        /// <summary>Where this session's uploads wait until their post is saved.</summary>
+        private string UploadDirectoryPath
+        {
+            get { return articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "tmpFiles_" + Path.DirectorySeparatorChar + Context.Session.SessionID + Path.DirectorySeparatorChar; }
+        }
+
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
@@ -667,7 +673,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
             {
 
 
-                string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "tmpFiles_" + Path.DirectorySeparatorChar + Context.Session.SessionID + Path.DirectorySeparatorChar;
+                string strDirectoryPath = UploadDirectoryPath;
 
 
                 string fileName = FileUploadBox.PostedFile.FileName;
@@ -842,7 +848,7 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
 
         private void MoveFilesfromTMPFolder(string sContent, string postID)
         {
-            string strDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + "tmpFiles_" + Path.DirectorySeparatorChar + Context.Session.SessionID + Path.DirectorySeparatorChar;
+            string strDirectoryPath = UploadDirectoryPath;
             string strCleanTargetDirectoryPath = articleContext.ArticleInfo.AbsoluteDirectoryPath + Path.DirectorySeparatorChar + postID + "_";
 
             string[] files;
@@ -853,9 +859,10 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                 if (file.Contains("[/File]"))
                 {
                     string filename = file.Substring(0, file.IndexOf("[/File]"));
+                    string upload = strDirectoryPath + filename + ".resx";
 
                     //a file name only: the file stays in its folders
-                    if (filename == Path.GetFileName(filename) && File.Exists(strDirectoryPath + filename + ".resx"))
+                    if (filename == Path.GetFileName(filename) && File.Exists(upload))
                     {
 
                         // Move the file.
@@ -863,16 +870,16 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
                         {
                             if (Settings._settings.SecureFileAccess)
                             {
-                                File.Move(strDirectoryPath + filename + ".resx", strCleanTargetDirectoryPath + filename + ".resx");
+                                File.Move(upload, strCleanTargetDirectoryPath + filename + ".resx");
                             }
                             else
                             {
-                                File.Move(strDirectoryPath + filename + ".resx", strCleanTargetDirectoryPath + filename);
+                                File.Move(upload, strCleanTargetDirectoryPath + filename);
                             }
                         }
                         else
                         {
-                            File.Move(strDirectoryPath + filename + ".resx", strCleanTargetDirectoryPath + filename + ".resx");
+                            File.Move(upload, strCleanTargetDirectoryPath + filename + ".resx");
                         }
 
                     }

@@ -35,7 +35,8 @@ namespace TelbeTro.SiteNote.Components
 			rootPage = Attribute(section, "rootPage");
 			design = Attribute(section, "design");
 			secureFileAccess = Attribute(section, "secureFileAccess") == "true";
-			timeZone = Attribute(section, "timeZone") == "" ? TimeZoneInfo.Local : TimeZoneInfo.FindSystemTimeZoneById(Attribute(section, "timeZone"));
+			string zone = Attribute(section, "timeZone");
+			timeZone = zone == "" ? TimeZoneInfo.Local : TimeZoneInfo.FindSystemTimeZoneById(zone);
 			htmlEditor = new HtmlEditorSettings(Attribute(section.SelectSingleNode("htmlEditor"), "stylesheet"));
 			hierarchyProvider = new HierarchyProvider(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Attribute(section, "hierarchyFile")));
 			videoProvider = new VideoProvider(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Attribute(section, "videosFile")));
