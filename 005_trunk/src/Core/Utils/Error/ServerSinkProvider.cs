@@ -5,7 +5,7 @@ using System.Runtime.Remoting.Channels;
 namespace TelbeTro.Suite.Core.Utils.Error
 {
 	/// <summary>
-	/// Summary description for ServerProvider.
+	/// Summary description for ServerSinkProvider.
 	/// </summary>
 	public class ServerSinkProvider : IServerChannelSinkProvider
 	{
