@@ -21,8 +21,7 @@ namespace TelbeTro.Suite.Core.Utils.Remoting
         /// </summary>
         public object Create(object parent, object configContext, XmlNode section)
         {
-            ServicesSettings settings = new ServicesSettings(section);
-            return settings;
+            return new ServicesSettings(section);
         }
     }
 }

@@ -37,8 +37,7 @@ namespace TelbeTro.Suite.Core.Utils.Remoting
 
 		public static object _GetObject( Type type , string url  )
 		{
-			object o = Activator.GetObject( type, url );
-			return o;
+			return Activator.GetObject( type, url );
 	
 		}
 		/// <summary>

@@ -19,11 +19,11 @@ namespace TelbeTro.Suite.Core.Utils.Remoting
 		{
 			services = new Hashtable(CaseInsensitiveHashCodeProvider.Default ,CaseInsensitiveComparer.Default  );
 
-			ServiceInfo serviceName;
+			ServiceInfo service;
 			foreach (XmlNode child in section.ChildNodes)
 			{
-				serviceName = new ServiceInfo(child);
-				services.Add(serviceName.Name , serviceName  );
+				service = new ServiceInfo(child);
+				services.Add(service.Name , service  );
 			}				
 		}
         public ServiceInfo this[string serviceName]

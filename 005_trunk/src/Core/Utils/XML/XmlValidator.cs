@@ -22,10 +22,6 @@ namespace TelbeTro.Suite.Core.Utils.XML
             {
                 XmlValidator v = new XmlValidator();
 
-                NameTable nt = new NameTable();
-                XmlNamespaceManager nsmgr = new XmlNamespaceManager(nt);
-                XmlParserContext ctx = new XmlParserContext(null,
-                    nsmgr, null, XmlSpace.None);
                 XmlValidatingReader reader =
                     new XmlValidatingReader(xml, XmlNodeType.Document, null);
                 reader.XmlResolver = null;
@@ -47,7 +43,7 @@ namespace TelbeTro.Suite.Core.Utils.XML
             catch (Exception ex)
             {
 
-                ErrorManagement.SetLastError(7, 2, 2,  
+                ErrorManagement.SetLastError(ApplicationCodes.Utils, ClientCodes.XMLValidator, InternalCodes.XMLValidator,
                     System.Diagnostics.TraceLevel.Verbose, ex);
             }
 			return null;
@@ -56,7 +52,7 @@ namespace TelbeTro.Suite.Core.Utils.XML
 		}
 		public void MyValidationEventHandler (object sender, ValidationEventArgs args)
 		{
-            ErrorManagement.SetLastError(7, 2, 2,
+            ErrorManagement.SetLastError(ApplicationCodes.Utils, ClientCodes.XMLValidator, InternalCodes.XMLValidator,
                 System.Diagnostics.TraceLevel.Verbose, args.Exception);
 			isValid = false;
 		}

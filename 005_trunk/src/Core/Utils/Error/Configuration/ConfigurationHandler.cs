@@ -11,9 +11,7 @@ namespace TelbeTro.Suite.Core.Utils.Error.Configuration
 
 		public object Create(object parent, object configContext, XmlNode section)
 		{
-			Settings settings = new TelbeTro.Suite.Core.Utils.Error.Configuration.Settings(section);
-			
-			return settings;
+			return new Settings(section);
 		}
 	}
 }
