@@ -44,10 +44,9 @@ namespace TelbeTro.Suite.Core.Security.API.Principal
 				Thread.CurrentPrincipal = ((ISecurityManager)ServiceHelper._GetManager(Settings._ServiceName)).AuthenticateUser(principal.Id);
 			}
 
-			ServerProcessing spResult = _next.ProcessMessage(sinkStack, 
+			return _next.ProcessMessage(sinkStack, 
 				requestMsg, requestHeaders, requestStream, 
 				out responseMsg, out responseHeaders, out responseStream);
-			return spResult;
 		}
 
 		public IServerChannelSink NextChannelSink

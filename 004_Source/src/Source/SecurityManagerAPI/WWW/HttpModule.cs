@@ -90,7 +90,7 @@ namespace TelbeTro.Suite.Core.Security.API.WWW
 			{
 				try
 				{
-					principal = (Security.API.Principal.UserPrincipal)HttpContext.Current.Cache.Get("SecurityPrincipal_Anonymous");
+					principal = (Principal.UserPrincipal)HttpContext.Current.Cache.Get("SecurityPrincipal_Anonymous");
 					if (principal == null)
 					{
 						try
