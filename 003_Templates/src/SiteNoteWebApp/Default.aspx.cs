@@ -1,14 +1,9 @@
-using System.Web;
-using System.Web.Security;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
-using System.Web.UI.WebControls;
-using System.Web.UI.WebControls.WebParts;
-
 namespace SiteNoteWebApp
 {
-    public partial class _Default
+    /// <summary>
+    /// The SiteNote web application's default page.
+    /// </summary>
+    public partial class _Default : System.Web.UI.Page
     {
-        protected System.Web.UI.HtmlControls.HtmlForm form1;
     }
 }

@@ -1,0 +1,14 @@
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace SiteNoteWebApp
+{
+    public partial class _Default
+    {
+        protected System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
