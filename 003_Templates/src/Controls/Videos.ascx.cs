@@ -95,7 +95,7 @@ public partial class Controls_Videos : System.Web.UI.UserControl
                 return null;
             }
 
-            return (Video)TelbeTro.SiteNote.Components.Settings._settings.VideoProvider.GetVideoByYtNumero(HttpContext.Current.Request.QueryString["v"], null);
+            return TelbeTro.SiteNote.Components.Settings._settings.VideoProvider.GetVideoByYtNumero(HttpContext.Current.Request.QueryString["v"], null);
         }
     }
 

@@ -9,13 +9,6 @@ using TelbeTro.SiteNote.Components;
 using TelbeTro.SiteNote.Hierarchy;
 using TelbeTro.SiteNote.Contents;
 using System.Security.Cryptography;
-using System.Web.UI;
-using System.Web;
-using System.Web.Security;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
-using System.Web.UI.WebControls;
-using System.Web.UI.WebControls.WebParts;
 
 /// <summary>
 /// Popup page template
