@@ -157,14 +157,14 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
 
 
 
-            HtmlGenericControl quickComment = new HtmlGenericControl("div");
+            HtmlGenericControl quickFollowUp = new HtmlGenericControl("div");
 
-            quickComment.Attributes.Add("class", "FollowUpsAddContentBlock");
+            quickFollowUp.Attributes.Add("class", "FollowUpsAddContentBlock");
 
 
-            quickComment.Controls.Add(FollowUpAddLabel);
+            quickFollowUp.Controls.Add(FollowUpAddLabel);
 
-            quickComment.Controls.Add(ContentEditor);
+            quickFollowUp.Controls.Add(ContentEditor);
 
             AddButton = new LinkButton();
             AddButton.ID = "AddFollowUpButton";
@@ -174,9 +174,9 @@ namespace TelbeTro.SiteNOTE.Articles.Controls
 
 
 
-            quickComment.Controls.Add(AddButton);
+            quickFollowUp.Controls.Add(AddButton);
 
-            this.Controls.Add(quickComment);
+            this.Controls.Add(quickFollowUp);
 
         }
         

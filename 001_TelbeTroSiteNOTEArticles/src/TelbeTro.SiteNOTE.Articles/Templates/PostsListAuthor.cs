@@ -96,7 +96,7 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
                     actions.Controls.Add(unStickButton);
             }
 
-            if (SecurityProvider.HasPermission(33554432UL))
+            if (SecurityProvider.HasPermission((int)SecurityAction.PostsDelete))
             {
                 LinkButton deleteButton = new LinkButton();
                 deleteButton.CssClass = "DeletePostButton";
@@ -218,7 +218,7 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
         public void StickPost(string ID)
         {
             Post post = PostsProvider.GetPost(articleContext.ArticleInfo, new Guid(ID));
-            post.StickOrder = 32767;
+            post.StickOrder = short.MaxValue;
             PostsProvider.Update(articleContext.ArticleInfo, post, false);
         }
 
@@ -232,7 +232,7 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
         public void MoveUpPost(string ID)
         {
             Post post = PostsProvider.GetPost(articleContext.ArticleInfo, new Guid(ID));
-            if (post.StickOrder != 32767)
+            if (post.StickOrder != short.MaxValue)
             {
                 post.StickOrder = post.StickOrder + 1;
                 PostsProvider.Update(articleContext.ArticleInfo, post, false);
