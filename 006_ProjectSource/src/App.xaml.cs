@@ -27,7 +27,7 @@ namespace ZalveNor
             string tempSource = "";
             try
             {
-                tempSource = (string)args.InitParams["VideoSource"];
+                tempSource = args.InitParams["VideoSource"];
             }
             catch
             {
@@ -36,7 +36,7 @@ namespace ZalveNor
             string tempAutoPlay = "";
             try
             {
-                tempAutoPlay = ( string ) args.InitParams [ "AutoPlay" ];
+                tempAutoPlay = args.InitParams["AutoPlay"];
             }
             catch
             {
@@ -46,7 +46,7 @@ namespace ZalveNor
             string tempScrubber = "";
             try
             {
-                tempScrubber = ( string ) args.InitParams [ "EnableScrubbing" ];
+                tempScrubber = args.InitParams["EnableScrubbing"];
             }
             catch
             { }
@@ -54,7 +54,7 @@ namespace ZalveNor
             string tempVolume = "";
             try
             {
-                tempVolume = ( string ) args.InitParams [ "InitialVolume" ];
+                tempVolume = args.InitParams["InitialVolume"];
             }
             catch
             { }
@@ -62,7 +62,7 @@ namespace ZalveNor
             string tempPreview = "";
             try
             {
-                tempPreview = (string)args.InitParams["PreviewImage"];
+                tempPreview = args.InitParams["PreviewImage"];
             }
             catch
             { }
@@ -70,7 +70,7 @@ namespace ZalveNor
             string tempLogo = "";
             try
             {
-                tempLogo = (string)args.InitParams["LogoImage"];
+                tempLogo = args.InitParams["LogoImage"];
             }
             catch
             { }
@@ -78,7 +78,7 @@ namespace ZalveNor
             string tempMarkersTimeView = "";
             try
             {
-                tempMarkersTimeView = (string)args.InitParams["MarkersTimeView"];
+                tempMarkersTimeView = args.InitParams["MarkersTimeView"];
             }
             catch
             { }

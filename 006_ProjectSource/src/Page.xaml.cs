@@ -63,11 +63,11 @@ namespace ZalveNor
             else
                 progressBar.disableScrubbing.Visibility = Visibility.Visible;
             // InitialVolume
-            double dd = 0;
+            double volume = 0;
             if (InitialVolume.Length > 0)
             {
-                if (Double.TryParse(InitialVolume, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dd))
-                    volumeControl.setVolume(dd);
+                if (Double.TryParse(InitialVolume, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out volume))
+                    volumeControl.setVolume(volume);
             }
             // PreviewImege
             if (PreviewImage.Length > 0)
@@ -84,12 +84,12 @@ namespace ZalveNor
                 imgLogo.Source = img;
             }
             // ChapterView
-            Int64 di = 0;
+            Int64 timeView = 0;
 
             if (MarkersTimeView.Length > 0)
             {
-                if (Int64.TryParse(MarkersTimeView, out di))
-                    MkTimeView = di;
+                if (Int64.TryParse(MarkersTimeView, out timeView))
+                    MkTimeView = timeView;
             }
 
             // Inizializza il Timer
