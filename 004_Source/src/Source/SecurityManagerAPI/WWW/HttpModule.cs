@@ -54,7 +54,7 @@ namespace TelbeTro.Suite.Core.Security.API.WWW
 				path = path.Substring(applicationPath.Length);
 
 			Principal.UserPrincipal principal;
-			Object user;
+			User user;
 			ISecurityManager manager;
 
 			if (path.ToLower().IndexOf("_vti") != -1 || path.ToLower().EndsWith(".tmp") || path.ToLower().EndsWith(".axd"))
@@ -121,7 +121,7 @@ namespace TelbeTro.Suite.Core.Security.API.WWW
 					{
 						HttpContext.Current.User = principal;
 						Thread.CurrentPrincipal = principal;
-						user = HttpContext.Current.Cache.Get("SecurityUser_" + ((Principal.UserIdentity)principal.Identity).Id.ToString());
+						user = (User)HttpContext.Current.Cache.Get("SecurityUser_" + ((Principal.UserIdentity)principal.Identity).Id.ToString());
 						if (user == null)
 						{
 							try
@@ -140,8 +140,8 @@ namespace TelbeTro.Suite.Core.Security.API.WWW
 						}
 						if (user != null)
 						{
-							if (((User)user)["Language"] != null && ((User)user)["Language"] != "")
-								HttpContext.Current.Items["UserLanguage"] = ((User)user)["Language"];
+							if (user["Language"] != null && user["Language"] != "")
+								HttpContext.Current.Items["UserLanguage"] = user["Language"];
 							else
 								HttpContext.Current.Items["UserLanguage"] = "en";
 							if (Settings._SetCulture)
@@ -246,8 +246,8 @@ namespace TelbeTro.Suite.Core.Security.API.WWW
 					}
 					if (user != null)
 					{
-						if (((User)user)["Language"] != null && ((User)user)["Language"] != "")
-							HttpContext.Current.Items["UserLanguage"] = ((User)user)["Language"];
+						if (user["Language"] != null && user["Language"] != "")
+							HttpContext.Current.Items["UserLanguage"] = user["Language"];
 						else
 							HttpContext.Current.Items["UserLanguage"] = "en";
 						if (Settings._SetCulture)
