@@ -110,7 +110,7 @@ namespace TelbeTro.SiteNOTE.Comments.Templates
                     btnDel.Click += new EventHandler(Delete_Click);
 
                     // Make the Deleted item the CommandArgument - this is the Item key by which it is deleted
-                    btnDel.CommandArgument = ((Comment)container.DataItem).ID.ToString();
+                    btnDel.CommandArgument = comment.ID.ToString();
                     spDel.Controls.Add(btnDel);
                 }
 
