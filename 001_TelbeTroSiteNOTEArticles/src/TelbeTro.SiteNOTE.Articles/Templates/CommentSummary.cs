@@ -82,7 +82,7 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
                 linkDeleteComment.ID = "Delete";
                 linkDeleteComment.OnClientClick = "if (!confirm('" + articleContext.ArticleInfo.DeleteCommentButtonAlert + "')) return false;";
                 linkDeleteComment.Click += new EventHandler(Delete_Click);
-                linkDeleteComment.CommandArgument = ((Comment)container.DataItem).ID.ToString();
+                linkDeleteComment.CommandArgument = comment.ID.ToString();
                 divCommentAction.Controls.Add(linkDeleteComment);
                 }
                 

@@ -22,7 +22,7 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
         private ListItemType templateType;
         private Guid postId;
         public ArticleContext articleContext;
-        private FollowUp FollowUp;
+        private FollowUp followUp;
         int counter;
 
         #endregion
@@ -60,15 +60,15 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
                 else
                     parent.Attributes.Add("class", "FollowUpsListOdd");
 
-                FollowUp = (FollowUp)container.DataItem;
-                string FollowUpContent = FollowUp.Content;
-                string FollowUpCreationDate = FollowUp.LocalCreationDate.ToString(articleContext.ArticleInfo.DateFormat);
-                string FollowUpLastUpdate = FollowUp.LocalLastUpdate.ToString(articleContext.ArticleInfo.DateFormat);
+                followUp = (FollowUp)container.DataItem;
+                string followUpContent = followUp.Content;
+                string followUpCreationDate = followUp.LocalCreationDate.ToString(articleContext.ArticleInfo.DateFormat);
+                string followUpLastUpdate = followUp.LocalLastUpdate.ToString(articleContext.ArticleInfo.DateFormat);
 
-                if (FollowUpLastUpdate == "01/01/01 01:00") { FollowUpLastUpdate = ""; }
+                if (followUpLastUpdate == "01/01/01 01:00") { followUpLastUpdate = ""; }
 
-                string FollowUpUserName = HttpUtility.HtmlEncode(FollowUp.UserName);
-                string FollowUpUserEmail = HttpUtility.HtmlEncode(FollowUp.UserEmail);
+                string followUpUserName = HttpUtility.HtmlEncode(followUp.UserName);
+                string followUpUserEmail = HttpUtility.HtmlEncode(followUp.UserEmail);
 
                 HtmlGenericControl divFollowUpAction = new HtmlGenericControl("span");
                 divFollowUpAction.Attributes.Add("class", "FollowUpAction");
@@ -84,7 +84,7 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
                 linkDeleteFollowUp.ID = "Delete";
                 linkDeleteFollowUp.OnClientClick = "if (!confirm('" + articleContext.ArticleInfo.DeleteFollowUpButtonAlert + "')) return false;";
                 linkDeleteFollowUp.Click += new EventHandler(Delete_Click);
-                linkDeleteFollowUp.CommandArgument = ((FollowUp)container.DataItem).ID.ToString();
+                linkDeleteFollowUp.CommandArgument = followUp.ID.ToString();
                 divFollowUpAction.Controls.Add(linkDeleteFollowUp);
                 }
                 
@@ -94,7 +94,7 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
                     // Apply FollowUp Summary format \\
                     // ------------------------ \\
                     string strFollowUp = articleContext.ArticleInfo.FollowUpSummaryTemplate;
-                    strFollowUp = strFollowUp.Replace("%content%", FollowUpContent).Replace("%creationDate%", FollowUpCreationDate).Replace("%userName%", FollowUpUserName).Replace("%userEmail%", FollowUpUserEmail).Replace("%lastUpdate%", FollowUpLastUpdate);
+                    strFollowUp = strFollowUp.Replace("%content%", followUpContent).Replace("%creationDate%", followUpCreationDate).Replace("%userName%", followUpUserName).Replace("%userEmail%", followUpUserEmail).Replace("%lastUpdate%", followUpLastUpdate);
 
                     HtmlGenericControl divFollowUpHeader = new HtmlGenericControl("div");
                     divFollowUpHeader.Attributes.Add("class", "FollowUpHeader");
@@ -127,12 +127,12 @@ namespace TelbeTro.SiteNOTE.Articles.Templates
                 divFollowUpHeader2.Controls.Add(divFollowUpHeaderAction);
                 divFollowUpHeader2.Controls.Add(divFollowUpAction);
                 
-                divFollowUpHeaderDate.InnerText = articleContext.ArticleInfo.FollowUpSummaryCreationDateText.Replace("%creationDate%", FollowUpCreationDate);
-                divFollowUpContent.InnerHtml = FollowUpContent;
-                if (FollowUpUserEmail != null && FollowUpUserEmail != "")
-                    divFollowUpFooter.InnerHtml = "<a href='mailto:" + FollowUpUserEmail + "'>" + FollowUpUserName + "</a>";
+                divFollowUpHeaderDate.InnerText = articleContext.ArticleInfo.FollowUpSummaryCreationDateText.Replace("%creationDate%", followUpCreationDate);
+                divFollowUpContent.InnerHtml = followUpContent;
+                if (followUpUserEmail != null && followUpUserEmail != "")
+                    divFollowUpFooter.InnerHtml = "<a href='mailto:" + followUpUserEmail + "'>" + followUpUserName + "</a>";
                 else
-                    divFollowUpFooter.InnerHtml = "<span class='userNameLabel'>" + FollowUpUserName + "</span>";
+                    divFollowUpFooter.InnerHtml = "<span class='userNameLabel'>" + followUpUserName + "</span>";
                 divFollowUpSeparator.InnerHtml = "<hr>";
 
                 parent.Controls.Add(divFollowUpHeader2);
