@@ -87,10 +87,10 @@ namespace TelbeTro.SiteNOTE.Comments.Templates
                     li.Attributes.Add("class", "CommentsListOdd");
                 }
 
-                string Content = HttpUtility.HtmlEncode(comment.Content);
-                string DateTime = comment.LocalCreationDate.ToString(commInfo.DateFormat);
-                string Name = HttpUtility.HtmlEncode(comment.UserName);
-                string Email = HttpUtility.HtmlEncode(comment.UserEmail);
+                string content = HttpUtility.HtmlEncode(comment.Content);
+                string creationDate = comment.LocalCreationDate.ToString(commInfo.DateFormat);
+                string name = HttpUtility.HtmlEncode(comment.UserName);
+                string email = HttpUtility.HtmlEncode(comment.UserEmail);
                 //Declare all the controls being used.
 
                 HtmlGenericControl spDel = new HtmlGenericControl("span");
@@ -118,13 +118,13 @@ namespace TelbeTro.SiteNOTE.Comments.Templates
                 {
                     //Summary here
                     string summaryTemplate = commInfo.CommentSummaryTemplate;
-                    if ((Email != null) && (Email != ""))
+                    if ((email != null) && (email != ""))
                     {
-                        summaryTemplate = summaryTemplate.Replace("%content%", Content).Replace("%creationDate%", DateTime).Replace("%userInfos%", "<a href='mailto:" + Email + "'>" + Name + "</a>");
+                        summaryTemplate = summaryTemplate.Replace("%content%", content).Replace("%creationDate%", creationDate).Replace("%userInfos%", "<a href='mailto:" + email + "'>" + name + "</a>");
                     }
                     else
                     {
-                        summaryTemplate = summaryTemplate.Replace("%content%", Content).Replace("%creationDate%", DateTime).Replace("%userInfos%", "<span class='userNameLabel'>" + Name + "</span>");
+                        summaryTemplate = summaryTemplate.Replace("%content%", content).Replace("%creationDate%", creationDate).Replace("%userInfos%", "<span class='userNameLabel'>" + name + "</span>");
                     }
 
                     HtmlGenericControl divHeader = new HtmlGenericControl("div");
@@ -159,16 +159,16 @@ namespace TelbeTro.SiteNOTE.Comments.Templates
                     divHeader.Controls.Add(lblHeaderSub);
                     divHeader.Controls.Add(spDel);
 
-                    spHeader.InnerText = commInfo.CommentSummaryCreationDateText.Replace("%creationDate%", DateTime);
-                    divBody.InnerHtml = Content;
+                    spHeader.InnerText = commInfo.CommentSummaryCreationDateText.Replace("%creationDate%", creationDate);
+                    divBody.InnerHtml = content;
 
-                    if ((Email != null) && (Email != ""))
+                    if ((email != null) && (email != ""))
                     {
-                        divFooter.InnerHtml = "<a href='mailto:" + Email + "'>" + Name + "</a>";
+                        divFooter.InnerHtml = "<a href='mailto:" + email + "'>" + name + "</a>";
                     }
                     else
                     {
-                        divFooter.InnerHtml = "<span class='userNameLabel'>" + Name + "</span>";
+                        divFooter.InnerHtml = "<span class='userNameLabel'>" + name + "</span>";
                     }
 
                     divDel.InnerHtml = "<hr>";
