@@ -14,24 +14,24 @@ namespace TelbeTro.Suite.Core.Security.API.Configuration
 
 		static Settings()
 		{
-			NameValueCollection ht = (NameValueCollection)ConfigurationSettings.GetConfig("securityManager");
-			_serviceName = ht["serviceName"];
+			NameValueCollection section = (NameValueCollection)ConfigurationSettings.GetConfig("securityManager");
+			_serviceName = section["serviceName"];
 			try 
 			{
-				_bUseActiveDirectory = Boolean.Parse(ht["useActiveDirectory"]);
+				_bUseActiveDirectory = Boolean.Parse(section["useActiveDirectory"]);
 			}
 			catch 
 			{
 				_bUseActiveDirectory = false;
 			}
 			if (!_bUseActiveDirectory) 
-				_loginPage = ht["loginPage"];
+				_loginPage = section["loginPage"];
 			else 
 				_loginPage = null;
 
 			try 
 			{
-				_bSetCulture = Boolean.Parse(ht["setCulture"]);
+				_bSetCulture = Boolean.Parse(section["setCulture"]);
 			}
 			catch 
 			{
